@@ -346,7 +346,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         /// Dashes are not removed here, so callers strip them first. An odd length is padded with a
         /// space so the last digit still gets a pair.
         /// </summary>
-        private static byte[] strToToHexByte(string hexString)
+        internal static byte[] strToToHexByte(string hexString)
         {
             hexString = hexString.Replace(" ", "");
             if ((hexString.Length % 2) != 0)
@@ -363,7 +363,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         /// decimal number so that {0:d4} can pad it: '3' gives "11", then 11, then "0011". For
         /// example, "A3" gives "1010 0011 ".
         /// </summary>
-        private static string HexString2BinString(string hexString)
+        internal static string HexString2BinString(string hexString)
         {
             string returnBinString = string.Empty;  //返回的二进制字符
             string hexPerChar = hexString;
