@@ -30,6 +30,10 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         private Reader reader;
         private TagsDataParsing tagsParsing;
         private ModuleDataParsing moduleParsing;
+        private MachineDataParsing machineParsing;
+        private AccessTagsDataHandle accessParsing;
+        private SM7DataHandle sm7Parsing;
+        private FingerprintAndNfc throughParsing;
         private STM32_Start_Info stm32;
         /// <summary>
         /// Bytes received on each connection that do not yet make a whole frame.
@@ -44,6 +48,10 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             time.Elapsed += new System.Timers.ElapsedEventHandler(KeepAlive_Elapsed);
             tagsParsing = new TagsDataParsing(reader, this);
             moduleParsing = new ModuleDataParsing(reader, this);
+            machineParsing = new MachineDataParsing(reader, this);
+            accessParsing = new AccessTagsDataHandle(reader, this);
+            sm7Parsing = new SM7DataHandle(reader, this);
+            throughParsing = new FingerprintAndNfc(reader, this);
             stm32 = new STM32_Start_Info(this);
         }
 
