@@ -291,7 +291,8 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                 int end = i + buffer[i + 2] + 6;
                 if (buffer.Count < end)
                 {
-                    if ((buffer.Count > end - 2 && buffer[end - 2] != 0x0D))
+                    // Its CR is already in and wrong: this 0xBB was data.
+                    if (buffer.Count > end - 2 && buffer[end - 2] != 0x0D)
                     {
                         i++;
                         continue;
