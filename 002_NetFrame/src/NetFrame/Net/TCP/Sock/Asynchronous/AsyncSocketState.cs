@@ -74,18 +74,15 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         /// </summary>
         public void Close()
         {
-            try
+            if (socket != null)
             {
-                if (socket != null)
+                try
                 {
                     socket.Shutdown(SocketShutdown.Both);
                 }
-            }
-            catch (Exception)
-            {
-            }
-            if (socket != null)
-            {
+                catch (Exception)
+                {
+                }
                 socket.Close();
             }
             if (_serverSock != null)

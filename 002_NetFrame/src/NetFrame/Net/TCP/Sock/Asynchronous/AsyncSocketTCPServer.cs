@@ -74,7 +74,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                 state.dev_mode = Command.DevMode;
             else state.dev_mode = -1;
             state.TCP_Type = "server";
-            state.ConnectTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff");
+            state.ConnectTime = Conversion.NowTime();
             devinfo.AddDevice(state);
             if (ClientConnected != null)
             {
