@@ -88,6 +88,28 @@ namespace NetFrame.Tests
         }
 
         [Fact]
+        public void RepliesThatNoParserTakesGiveNoLine()
+        {
+            using (ReaderHarness h = new ReaderHarness())
+            {
+                // A "set" acknowledgement, an unknown code and a 0xFE reply that is not the version.
+                byte[] chunk = FakeDevice.Join(FakeDevice.Frame(0x80, 0x01), FakeDevice.Frame(0x7F, 0x01), FakeDevice.Frame(0xFE, 0x00, 0x01), FakeDevice.Frame(0x8B, 1, 2, 3));
+                h.Reader.cmd.CommandParsing(chunk, Connection(DevTypes.Module));
+                Assert.Equal(new[] { ",8B,1,V1.2.3" }, h.Lines);
+            }
+        }
+
+        [Fact]
+        public void AFrameTooShortForItsParserGivesItsFailureLine()
+        {
+            using (ReaderHarness h = new ReaderHarness())
+            {
+                h.Reader.cmd.CommandParsing(FakeDevice.Frame(0xAB, 0x01), Connection(DevTypes.Module));
+                Assert.Equal(new[] { ",AB,-2" }, h.Lines);
+            }
+        }
+
+        [Fact]
         public void PackSelectorChecksumIsTheLowByteOfTheSum()
         {
             Command cmd = new Reader().cmd;

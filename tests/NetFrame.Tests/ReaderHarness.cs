@@ -19,6 +19,7 @@ namespace NetFrame.Tests
         private readonly List<string> notices = new List<string>();
         private readonly List<string> appMessages = new List<string>();
         private readonly List<string> sscom = new List<string>();
+        private int serverPort;
 
         public ReaderHarness()
         {
@@ -38,6 +39,45 @@ namespace NetFrame.Tests
             int port = FreePort();
             Reader.ServerStart(IPAddress.Loopback, port);
             return port;
+        }
+
+        /// <summary>
+        /// Starts the server once and has a reader dial it and be detected: a machine by the
+        /// trailer on its first frame, a module by a second frame after its first.
+        /// </summary>
+        public FakeDevice Connect(bool machine, out AsyncSocketState state)
+        {
+            if (serverPort == 0)
+                serverPort = StartServer();
+            FakeDevice device = FakeDevice.Dial(serverPort);
+            int before = Lines.Count;
+            if (machine)
+                device.Send(FakeDevice.MachineFrame(0x8B, 1, 2, 3));
+            else
+                device.Send(FakeDevice.Join(FakeDevice.Frame(0x8B, 1, 2, 3), FakeDevice.Frame(0x8A, 1, 2, 3)));
+            string port = device.LocalPort.ToString();
+            state = WaitClient(s => s.port == port && s.dev_mode != -1);
+            LineAt(before + (machine ? 0 : 1));
+            return device;
+        }
+
+        /// <summary>
+        /// The application's call sends one request; the device reads it and answers with reply.
+        /// Returns the first line that comes back.
+        /// </summary>
+        public string Ask(FakeDevice device, Action call, byte[] reply)
+        {
+            int before = Lines.Count;
+            call();
+            device.ReadFrame();
+            device.Send(reply);
+            return LineAt(before);
+        }
+
+        public string LineAt(int index)
+        {
+            Wait(() => Lines.Count > index, "line " + index + "; got " + string.Join(" | ", Lines));
+            return Lines[index];
         }
 
         public string WaitLine(Func<string, bool> match)
@@ -163,6 +203,16 @@ namespace NetFrame.Tests
         }
 
         /// <summary>
+        /// Reads one frame: BB cmd len payload checksum 0D 0A.
+        /// </summary>
+        public byte[] ReadFrame()
+        {
+            byte[] head = Read(3);
+            Assert.Equal(0xBB, head[0]);
+            return Join(head, Read(head[2] + 3));
+        }
+
+        /// <summary>
         /// True once the other side has closed the connection.
         /// </summary>
         public bool IsClosedByPeer()
@@ -180,6 +230,14 @@ namespace NetFrame.Tests
         public void Dispose()
         {
             socket.Close();
+        }
+
+        public static byte[] Join(params byte[][] parts)
+        {
+            List<byte> joined = new List<byte>();
+            foreach (byte[] part in parts)
+                joined.AddRange(part);
+            return joined.ToArray();
         }
 
         /// <summary>

@@ -39,6 +39,11 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         /// Bytes received on each connection that do not yet make a whole frame.
         /// </summary>
         private Dictionary<AsyncSocketState, List<byte>> recvBuffers = new Dictionary<AsyncSocketState, List<byte>>();
+        /// <summary>
+        /// The last frame PackSelector made for each command byte on each connection, newest last:
+        /// replies that share one code are told apart by them.
+        /// </summary>
+        private Dictionary<AsyncSocketState, List<byte[]>> sentRequests = new Dictionary<AsyncSocketState, List<byte[]>>();
 
         public Command(Reader reader)
         {
@@ -205,7 +210,35 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             buffer[data.Length + 3] = check;
             buffer[data.Length + 4] = 0x0D;
             buffer[data.Length + 5] = 0x0A;
+            if (state != null)
+            {
+                lock (sentRequests)
+                {
+                    List<byte[]> sent;
+                    if (!sentRequests.TryGetValue(state, out sent))
+                    {
+                        sent = new List<byte[]>();
+                        sentRequests.Add(state, sent);
+                    }
+                    sent.RemoveAll(f => f[1] == cmd);
+                    sent.Add(buffer);
+                }
+            }
             return buffer;
+        }
+
+        /// <summary>
+        /// The newest frame sent on the connection with one of the command bytes, or null.
+        /// </summary>
+        private byte[] LastRequest(AsyncSocketState state, params byte[] cmds)
+        {
+            lock (sentRequests)
+            {
+                List<byte[]> sent;
+                if (!sentRequests.TryGetValue(state, out sent))
+                    return null;
+                return sent.FindLast(f => Array.IndexOf(cmds, f[1]) >= 0);
+            }
         }
         #endregion
 
@@ -337,11 +370,14 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 
         /// <summary>
         /// Hands one frame to the parser for its reply code, the request's command byte with the
-        /// top bit set. Replies that no parser handles give no line.
+        /// top bit set. Where requests share a reply code, the sub-command the reply echoes in
+        /// frame[3] or the last request sent tells them apart. Replies that no parser handles
+        /// give no line.
         /// </summary>
         private void Dispatch(byte[] frame, AsyncSocketState state)
         {
             int len = frame.Length;
+            byte[] request;
             switch (frame[1])
             {
                 case 0x8A:
@@ -350,11 +386,170 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                 case 0x8B:
                     moduleParsing.GetFirmVersion(frame, 0, len, state);
                     break;
+                case 0x8C:
+                    moduleParsing.GetPower(frame, 0, len, state);
+                    break;
+                case 0x8D:
+                    moduleParsing.GetFrequencyPoint(frame, 0, len, state);
+                    break;
+                case 0x8E:
+                    moduleParsing.GetRFLinkRespond(frame, 0, len, state);
+                    break;
+                case 0x8F:
+                    moduleParsing.GetCarrierRespond(frame, 0, len, state);
+                    break;
+                case 0x90:
+                    moduleParsing.GetWorkAnt(frame, 0, len, state);
+                    break;
+                case 0x91:
+                    moduleParsing.GetFrequencyArea(frame, 0, len, state);
+                    break;
+                case 0x92:
+                    moduleParsing.GetTemperature(frame, 0, len, state);
+                    break;
+                case 0x93:
+                    machineParsing.GetGpio(frame, 0, len, state);
+                    break;
+                case 0x94:
+                    moduleParsing.GetGen2(frame, 0, len, state);
+                    break;
+                case 0x95:
+                    // 00 is the read/write timeout, 01 the 9200 RSSI filter; then 01 get, 00 set.
+                    if (frame[3] == 0x00 && frame[4] == 0x01)
+                        moduleParsing.GET_READ_WRITE_TIMEOUT_RESPOND(frame, 0, len, state);
+                    else if (frame[3] == 0x00)
+                        moduleParsing.SET_READ_WRITE_TIMEOUT_RESPOND(frame, 0, len, state);
+                    else if (frame[3] == 0x01 && frame[4] == 0x01)
+                        moduleParsing.GET_9200_RSSI_RESPOND(frame, 0, len, state);
+                    else if (frame[3] == 0x01)
+                        moduleParsing.SET_9200_RSSI_RESPOND(frame, 0, len, state);
+                    break;
                 case 0x97:
-                    if (state.dev_mode == DevTypes.Machine)
+                    // StartMultiTagsUser asks with 8 or 9 payload bytes, the other inventories with 2 or 6.
+                    request = LastRequest(state, 0x17);
+                    if (request != null && request[2] >= 8)
+                        tagsParsing.MULTI_TAGS_USER_RESPOND(frame, 0, len, state);
+                    else if (state.dev_mode == DevTypes.Machine)
                         tagsParsing.Get_Multi_EPC_DATA(frame, 0, len, state);
                     else
                         tagsParsing.Get_Module_Multi_EPC_DATA(frame, 0, len, state);
+                    break;
+                case 0x99:
+                    accessParsing.ReadTags(frame, 0, len, state);
+                    break;
+                case 0x9A:
+                    accessParsing.WriteTags(frame, 0, len, state);
+                    break;
+                case 0x9B:
+                    accessParsing.LockTags(frame, 0, len, state);
+                    break;
+                case 0x9C:
+                    accessParsing.KillTags(frame, 0, len, state);
+                    break;
+                case 0x9E:
+                case 0xA0:
+                    moduleParsing.GetWorkTimeAndIntervelTime(frame, 0, len, state);
+                    break;
+                case 0xA2:
+                    moduleParsing.GetFastID(frame, 0, len, state);
+                    break;
+                case 0xA7:
+                    moduleParsing.SetQt(frame, 0, len, state);
+                    break;
+                case 0xAA:
+                    moduleParsing.GetTagfocus(frame, 0, len, state);
+                    break;
+                case 0xAB:
+                    machineParsing.GetCommunicationInfo(frame, 0, len, state);
+                    break;
+                case 0xAE:
+                    moduleParsing.FRAME_CMD_SET_SPLITTER_MODE_RSPOND(frame, 0, len, state);
+                    break;
+                case 0xAF:
+                    moduleParsing.FRAME_CMD_GET_SPLITTER_MODE_RSPOND(frame, 0, len, state);
+                    break;
+                case 0xB0:
+                    moduleParsing.FRAME_CMD_SET_SPLITTER_TIME_RSPOND(frame, 0, len, state);
+                    break;
+                case 0xB1:
+                    moduleParsing.FRAME_CMD_GET_SPLITTER_TIME_RSPOND(frame, 0, len, state);
+                    break;
+                case 0xB2:
+                    moduleParsing.FRAME_CMD_SET_SPLITTER_POWER_RSPOND(frame, 0, len, state);
+                    break;
+                case 0xB4:
+                    machineParsing.GetWorkMode(frame, 0, len, state);
+                    break;
+                case 0xB5:
+                    moduleParsing.FRAME_CMD_GET_SPLITTER_POWER_RSPOND(frame, 0, len, state);
+                    break;
+                case 0xB9:
+                    machineParsing.GetMACDev(frame, 0, len, state);
+                    break;
+                case 0xBB:
+                    machineParsing.GetSIM(frame, 0, len, state);
+                    break;
+                case 0xC1:
+                    machineParsing.GetWifi(frame, 0, len, state);
+                    break;
+                case 0xC4:
+                    // GetEPC's reply, or through data under the code FingerprintAndNfc names.
+                    request = LastRequest(state, 0x44, 0x55);
+                    if (request != null && request[1] == 0x44)
+                        machineParsing.GetContrastEPC(frame, 0, len, state);
+                    else
+                        throughParsing.Get_ThroughData_Respond(frame, 0, len, state);
+                    break;
+                case 0xC6:
+                    machineParsing.GetMQTT(frame, 0, len, state);
+                    break;
+                case 0xC8:
+                    machineParsing.GetMQTTTheme(frame, 0, len, state);
+                    break;
+                case 0xD1:
+                    machineParsing.ExtendCmdHandle(frame, 0, len, state);
+                    break;
+                case 0xD3:
+                    moduleParsing.GetAntPercentage(frame, 0, len, state);
+                    break;
+                case 0xD5:
+                    throughParsing.Get_ThroughData_Respond(frame, 0, len, state);
+                    break;
+                case 0xD6:
+                    if (frame[3] == 0x00)
+                        machineParsing.Read_NetName_Respond(frame, 0, len, state);
+                    else if (frame[3] == 0x01)
+                        machineParsing.Write_NetName_Respond(frame, 0, len, state);
+                    break;
+                case 0xD7:
+                    machineParsing.BYD_ID_RESPOND(frame, 0, len, state);
+                    break;
+                case 0xD8:
+                    machineParsing.BYD_TAGS_CONTENT_RESPOND(frame, 0, len, state);
+                    break;
+                case 0xD9:
+                    sm7Parsing.SM7_MODULE_RESPOND(frame, 0, len, state);
+                    break;
+                case 0xF6:
+                    // The sensor kind is the function number of the last 0xF6 request.
+                    request = LastRequest(state, 0xF6);
+                    if (request != null && request[3] == 0x20)
+                        tagsParsing.READ_SENSOR_RFM_TAGS_RESPOND(frame, 0, len, state);
+                    else if (request != null && request[3] == 0x30)
+                        tagsParsing.READ_SENSOR_NMV2D_TAGS_RESPOND(frame, 0, len, state);
+                    else
+                        tagsParsing.READ_SENSOR_LTU_TAGS_RESPOND(frame, 0, len, state);
+                    break;
+                case 0xFA:
+                    moduleParsing.DownData(frame, 0, len, state);
+                    break;
+                case 0xFD:
+                    machineParsing.SHAKE_HANDS_RESPOND(frame, 0, len, state);
+                    break;
+                case 0xFE:
+                    // 0xFE | 0x80 is 0xFE; sub-command 82 is GetModuleVersion_9200.
+                    if (frame[3] == 0x82)
+                        moduleParsing.Get_ModuleVersion_9200(frame, 0, len, state);
                     break;
             }
         }
@@ -433,18 +628,19 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         /// </summary>
         public void RemoveNetClient()
         {
+            List<AsyncSocketState> closed = new List<AsyncSocketState>();
             lock (recvBuffers)
             {
-                List<AsyncSocketState> closed = new List<AsyncSocketState>();
-                foreach (AsyncSocketState state in recvBuffers.Keys)
-                {
-                    if (state.TCP_Type == "server")
-                        closed.Add(state);
-                }
-                foreach (AsyncSocketState state in closed)
-                {
-                    recvBuffers.Remove(state);
-                }
+                closed.AddRange(recvBuffers.Keys);
+            }
+            lock (sentRequests)
+            {
+                closed.AddRange(sentRequests.Keys);
+            }
+            foreach (AsyncSocketState state in closed)
+            {
+                if (state.TCP_Type == "server")
+                    ForgetBuffer(state);
             }
         }
 
@@ -453,6 +649,10 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             lock (recvBuffers)
             {
                 recvBuffers.Remove(state);
+            }
+            lock (sentRequests)
+            {
+                sentRequests.Remove(state);
             }
         }
 
