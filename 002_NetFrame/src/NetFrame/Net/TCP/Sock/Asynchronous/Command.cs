@@ -450,6 +450,12 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                 case 0xA0:
                     moduleParsing.GetWorkTimeAndIntervelTime(frame, 0, len, state);
                     break;
+                case 0xA1:
+                    // GetRflink asks with no payload; SetfastID's one-byte request is only acknowledged.
+                    request = LastRequest(state, 0x21);
+                    if (request != null && request[2] == 0)
+                        moduleParsing.GetRFLinkRespond(frame, 0, len, state);
+                    break;
                 case 0xA2:
                     moduleParsing.GetFastID(frame, 0, len, state);
                     break;

@@ -52,9 +52,8 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             {
                 //设备类型未确定时先进行设备判断
                 if (clientstate.dev_mode == -1) { IsMoudle(clientstate, clientstate.RecvDataBuffer); }
-                // Both branches pass the first recvLength bytes of RecvDataBuffer. IsMoudle may
-                // have replaced that buffer with all the collected bytes, but only recvLength of
-                // them are parsed.
+                // On the call where IsMoudle decides the type, RecvDataBuffer holds every byte it
+                // collected, and all of them are parsed; otherwise it is the latest chunk.
                 if ((clientstate.RecvDataBuffer.Length != clientstate.recvLength) && (clientstate.dev_mode == -1))
                 {
                     byte[] b = new byte[clientstate.recvLength];
@@ -63,7 +62,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                 }
                 else
                 {
-                    byte[] buffer = new byte[clientstate.recvLength];
+                    byte[] buffer = new byte[clientstate.RecvDataBuffer.Length];
                     Array.Copy(clientstate.RecvDataBuffer, 0, buffer, 0, buffer.Length);
                     cmd.CommandParsing(buffer, clientstate);
                 }

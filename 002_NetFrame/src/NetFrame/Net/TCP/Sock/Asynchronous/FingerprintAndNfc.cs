@@ -149,12 +149,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 				checkok = CheckNFCData(data, clientstate, devID, 0xF0);//检查NFC数据的和校验
 			}
 
-			//如果无法保存射频读取器返回的数据，就清空保存数据的缓冲区
-			if (!checkok)
-			{
-				Array.Clear(NFC_Data, 0, NFC_Data.Length);//清空接受到的数据
-				nfc_write_num = 0;
-			}
+			// Handled or not, the reply leaves nothing in the buffer for the next one.
+			Array.Clear(NFC_Data, 0, NFC_Data.Length);//清空接受到的数据
+			nfc_write_num = 0;
 		}
 
 		public bool CheckNFCData(byte[] data, AsyncSocketState clientstate, string devID, byte CheckHead)

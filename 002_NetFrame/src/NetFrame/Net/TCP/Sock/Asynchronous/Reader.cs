@@ -1689,11 +1689,12 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             lock (buffer)
             {
+                // Cleared before Send, so a reply that comes at once is kept. The loop below
+                // treats an empty string as still waiting.
+                readresult = "";
                 Send(state, buffer);
  
                 int time = 0;
-                // Cleared only after Send. The loop below treats an empty string as still waiting.
-                readresult = "";
                 // Each pass sleeps 5 ms and counts one tick, so the wait is at least 5 ms ×
                 // timeout.
                 while (readresult == "")
@@ -1793,11 +1794,11 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] Buffer = this.cmd.PackSelector(state, buffer, cmd);
             lock (Buffer)
             { 
-                Send(state, Buffer);
-                int time = 0;
-                // As in the read variant, the slot is cleared after Send and "" means the call is
+                // As in the read variant, the slot is cleared before Send and "" means the call is
                 // still waiting.
                 writeresult = "";
+                Send(state, Buffer);
+                int time = 0;
                 while (writeresult == "")
                 {
                     Thread.Sleep(5);
@@ -1970,12 +1971,12 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] Buffer = this.cmd.PackSelector(state, buffer, cmd);
             lock (Buffer)
             {
+                // Cleared before Send. Each loop pass is 5 ms, with the same timeout and "-4"
+                // handling as the read and write variants.
+                lockresult = "";
                 Send(state, Buffer);
 
                 int time = 0;
-                // Cleared after Send. Each loop pass is 5 ms, with the same timeout and "-4"
-                // handling as the read and write variants.
-                lockresult = "";
                 while (lockresult == "")
                 {
                     Thread.Sleep(5);
