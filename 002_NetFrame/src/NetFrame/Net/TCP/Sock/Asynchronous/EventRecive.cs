@@ -62,9 +62,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                 }
                 else
                 {
-                    byte[] buffer = new byte[clientstate.RecvDataBuffer.Length];
-                    Array.Copy(clientstate.RecvDataBuffer, 0, buffer, 0, buffer.Length);
-                    cmd.CommandParsing(buffer, clientstate);
+                    cmd.CommandParsing(clientstate.RecvDataBuffer, clientstate);
                 }
                 // Runs only while the type is still unknown. Once IsMoudle decides the type, it
                 // has already reset WriteIndex.
