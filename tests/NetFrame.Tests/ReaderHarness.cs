@@ -227,6 +227,15 @@ namespace NetFrame.Tests
             }
         }
 
+        /// <summary>
+        /// Drops the connection with a reset instead of a close.
+        /// </summary>
+        public void Reset()
+        {
+            socket.LingerState = new LingerOption(true, 0);
+            socket.Close();
+        }
+
         public void Dispose()
         {
             socket.Close();

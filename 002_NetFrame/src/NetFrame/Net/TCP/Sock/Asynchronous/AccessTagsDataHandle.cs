@@ -98,6 +98,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             catch
             {
                 sendMsg = readerid + "," + data[offset + 1].ToString("X") + ",-2";
+
+                if (reader.Is_ReadAndWrite_Tags_ReturnValue)
+                    cmd.WriteFail_Tags(EventArgs.Empty);
             }
 
             if (!reader.Is_ReadAndWrite_Tags_ReturnValue)

@@ -68,10 +68,6 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     IPAddress ip = IPAddress.Parse(ServerIp);
                     IPEndPoint point = new IPEndPoint(ip, ServerPort);
                     socketWatch.Connect(point);
-                    threadWatch = new Thread(RecMsg);
-                    threadWatch.IsBackground = true;
-                    threadWatch.SetApartmentState(ApartmentState.STA);
-                    threadWatch.Start();
 
                     state = new AsyncSocketState(socketWatch);                    
                     _devinfo.AddDevice(state); //process account
@@ -81,6 +77,12 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     state.state = "OK";
                     state.dev_mode = DevTypes.Machine; //0328 修改
                     state.TCP_Type = "client";
+                    // The receive thread starts once state is set, so a reader that speaks at once
+                    // is parsed with it.
+                    threadWatch = new Thread(RecMsg);
+                    threadWatch.IsBackground = true;
+                    threadWatch.SetApartmentState(ApartmentState.STA);
+                    threadWatch.Start();
                     TrueOrFalse = true;
                     Thread.Sleep(10);//防止上层连续操作崩溃
                 }
@@ -88,6 +90,8 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             catch
             {
                 IsRecvStr = false;
+                if (socketWatch != null)
+                    socketWatch.Close();
             }
             return TrueOrFalse;
         }
@@ -99,15 +103,22 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             {
                 if (IsRecvStr == true)
                 {
+                    // Cleared first, as in DisConnectToServer, so the receive loop stops and
+                    // ConnectToServer below dials again.
+                    IsRecvStr = false;
                     Thread.Sleep(200);
                     if (socketWatch != null)
                     {
-                        socketWatch.Shutdown(SocketShutdown.Both);
+                        try { socketWatch.Shutdown(SocketShutdown.Both); } catch (SocketException) { }
                         socketWatch.Close();
                         socketWatch = null;
                     }
                     if (threadWatch != null)
+                    {
+                        // The old receive loop ends first, so it cannot close the new connection.
+                        threadWatch.Join();
                         threadWatch = null;
+                    }
                     ConnectToServer(_ServerIP, _ServerPort);
 
                 }
@@ -133,7 +144,8 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     Thread.Sleep(200);
                     if (socketWatch != null)
                     {
-                        socketWatch.Shutdown(SocketShutdown.Both);
+                        // A connection the peer has reset may refuse Shutdown; it is closed all the same.
+                        try { socketWatch.Shutdown(SocketShutdown.Both); } catch (SocketException) { }
                         socketWatch.Close();
                         socketWatch = null;
                     }

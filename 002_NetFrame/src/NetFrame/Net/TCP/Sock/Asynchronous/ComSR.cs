@@ -120,12 +120,12 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                 Issuccessful = false;
                 // Reopens and resends only when the port is closed, Windows still lists it and the
                 // reader wants it running. LastPortName must be set through SaveSerialParam first,
-                // since a null name can throw out of this catch.
+                // since no port is found under a null name.
                 if (!serialPort.IsOpen && CheckSerialIsExist(LastPortName) && reader.com_state)  //串口仍存在时重新打开并重发
                 {
                     serialPort.Close();
                     serialPort.Open();
-                    SendBuff(data);
+                    Issuccessful = SendBuff(data);
                     IsResetSerialCount = 0;
                     IsOpenSerialing = false;
                     cmd.SendReaderNotiveMsg("3", state);
@@ -242,9 +242,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             {
                  if (state.RecvTypeData[i] == 0xbb)  //扫描判断《AAXXCCBB》《AAXXCCBB》 寻找标识反向BB
                 {
-                    // RecvByteAt returns 0 outside the buffer, so reads past the data never throw.
-                    // Positions between WriteIndex and the buffer end hold bytes left from earlier
-                    // fills.
+                    // RecvByteAt returns 0 past WriteIndex, so reads past the data never throw.
                     if (RecvByteAt(i + (RecvByteAt(i + 2) + 3 + 1)) == 0x0d && RecvByteAt(i + (RecvByteAt(i + 2) + 3 + 2)) == 0x0a)   //全包前连接
                     {
                         // Another 0xBB right after CR LF is taken as a module.
@@ -326,11 +324,11 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         }
 
         /// <summary>
-        /// Bounded by the buffer length, not by WriteIndex.
+        /// Bounded by WriteIndex, so bytes left from earlier fills read as not yet received.
         /// </summary>
         private static byte RecvByteAt(int index)
         {
-            if (index < 0 || index >= state.RecvTypeData.Length)
+            if (index < 0 || index >= state.WriteIndex)
                 return 0x00;
             return state.RecvTypeData[index];
         }
@@ -476,19 +474,18 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         /// </summary>
         public static bool CheckSerialIsExist(string LastPortName)
         {
-            // Matches any Plug and Play device whose name contains the port name, such as "...
-            // (COM3)" for "COM3". Each call runs a WMI query, and a null name throws.
+            // Matches any Plug and Play device whose name contains the port name in brackets, such
+            // as "... (COM3)" for "COM3" but not "... (COM30)". Each call runs a WMI query.
             bool IsFind = false;
             using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("select * from Win32_PnPEntity where Name like '%(COM%'"))
             {
-                ManagementObjectCollection hardInfos = searcher.Get();
-
+                using (ManagementObjectCollection hardInfos = searcher.Get())
                 foreach (ManagementBaseObject hardInfo in hardInfos)
                 {
                     if (hardInfo.Properties["Name"].Value != null)
                     {
                         string deviceName = hardInfo.Properties["Name"].Value.ToString();
-                        if (deviceName.Contains(LastPortName))
+                        if (deviceName.Contains("(" + LastPortName + ")"))
                         {
                             IsFind = true;
                             break;

@@ -108,8 +108,8 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             {
                 Array.Copy(RecvData, 0, clientstate.RecvTypeData, clientstate.WriteIndex, clientstate.recvLength);
                 clientstate.WriteIndex = clientstate.WriteIndex + clientstate.recvLength;
-                // Bytes before a 0xBB are skipped. The checks may read past WriteIndex into bytes
-                // left over from earlier data.
+                // Bytes before a 0xBB are skipped. The checks may read past WriteIndex, where
+                // the buffer holds zeros until data arrives.
                 for (int i = 0; i < clientstate.WriteIndex; i++)
                 {
                     //判断遍历数组是否有模块头 0xBB
@@ -146,13 +146,14 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                                 break;
                             }
                             //判断是否缓冲器长度大于模块长度
-                            else if(clientstate.WriteIndex >= (i + (clientstate.RecvTypeData[i + 2] + 3 + 3) + 1))
+                            else if(clientstate.WriteIndex >= (i + (clientstate.RecvTypeData[i + 2] + 3 + 3) + 1) && clientstate.RecvTypeData[i + (clientstate.RecvTypeData[i + 2] + 3 + 3)] != 0x7E)
                             {
                                 // A complete frame with at least one more byte received is taken
-                                // as a module, when that byte is neither 0xBB nor 7E 7E. That
+                                // as a module, when that byte is neither 0xBB nor 0x7E. That
                                 // needs WriteIndex >= i+len+7, e.g. 10 for len 3 at i=0. A frame
-                                // that ends exactly at WriteIndex decides nothing, and detection
-                                // waits for more data.
+                                // that ends exactly at WriteIndex, or whose first 0x7E has come
+                                // without the second, decides nothing, and detection waits for
+                                // more data.
                                 byte[] Data = new byte[clientstate.WriteIndex];
                                 Array.Copy(clientstate.RecvTypeData, 0, Data, 0, clientstate.WriteIndex);
                                 clientstate.RecvDataBuffer = Data;
@@ -217,6 +218,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                             {
                                 //判断为错误的数据帧均需抹去,用于连珠帧时,丢弃无法识别的帧
                                 clientstate.WriteIndex = 0;
+                                Array.Clear(clientstate.RecvTypeData, 0, clientstate.RecvTypeData.Length);
                             }
                         }
                     }

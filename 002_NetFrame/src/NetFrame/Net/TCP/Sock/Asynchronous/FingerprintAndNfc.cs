@@ -146,7 +146,8 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 			bool checkok = CheckNFCData(data, clientstate, devID, 0x50);//检查NFC数据的和校验
 			if (!checkok)
 			{
-				checkok = CheckNFCData(data, clientstate, devID, 0xF0);//检查NFC数据的和校验
+				// The bytes are in the buffer already, so the second look adds none.
+				checkok = CheckNFCData(new byte[0], clientstate, devID, 0xF0);//检查NFC数据的和校验
 			}
 
 			// Handled or not, the reply leaves nothing in the buffer for the next one.
@@ -661,7 +662,8 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 					MD_LOAD_USER_X(data, clientstate, devID);
 					break;
 			}
-			if (IsRecvAllUser)
+			// A frame with A0 in place was handled by its case already.
+			if (IsRecvAllUser && data[1] != 0xA0)
 			{
 				MD_LOAD_USER_X(data, clientstate, devID);
 			}

@@ -18,6 +18,10 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         //声明变量设定上次提取的标签数
         int epcnum_last = 0;
 
+        // A batch read that comes in pages keeps the tags still to come and the pages read so far.
+        int total_t = 0;
+        int flag = 0;
+
         public MachineDataParsing(Reader reader,Command cmd)
         {
             this.reader = reader;
@@ -145,8 +149,6 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         {
             string retStr = "";
             string dev = "";
-            int total_t = 0;
-            int flag = 0;
             try
             {
                 dev = clientstate.dev;
@@ -167,7 +169,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                             retStr = dev + "," + data[1].ToString("X") + ",1," + data[3].ToString("X") + "," + batch_epc;
                             cmd.SendMsgToCallBackMethod(retStr);
                         }
-                        total_t = temp - 20;
+                        total_t = temp - 20 * (flag + 1);
                         flag = flag + 1;
                         //下一包数据为下一页的数据
                         byte[] cmde = new byte[9];
@@ -688,7 +690,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         public void StorageFilter_RESPOND(byte[] data, int offset, int len, AsyncSocketState clientstate)
         {
             //第一个字节为状态码，1为开始指令，2为请求标签，3为上位机返回是否接受请求
-            string clientstates = data[3].ToString("X");
+            string clientstates = data[4].ToString("X");
             if (data.Length < 5)
                 return;
 
@@ -726,7 +728,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     if (data.Length < 9)
                         break;
                     //截取获取标签数量
-                    string total = data[7].ToString("X") + data[8].ToString("X");
+                    string total = data[7].ToString("X") + data[8].ToString("X2");
                     int epdnum = System.Convert.ToInt32(total, 16);
                     if (epdnum > 20)
                     {
@@ -1239,8 +1241,8 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                      workMode = (data[offset + 25] & 0xFF).ToString();
                      communicationMode = (data[offset + 26] & 0xFF).ToString();
                      mask = data[offset + 27].ToString("X2") + data[offset + 28].ToString("X2") + data[offset + 29].ToString("X2") + data[offset + 30].ToString("X2");
-                     scanMode = Conversion.BytesToInt(new byte[2] { data[offset + 31], data[offset + 33] }).ToString();
-                     pd_state = (data[offset + 32] & 0xFF).ToString();
+                     scanMode = Conversion.BytesToInt(new byte[2] { data[offset + 31], data[offset + 32] }).ToString();
+                     pd_state = (data[offset + 33] & 0xFF).ToString();
                 }
                 if ((data.Length >= 62))
                 {

@@ -389,8 +389,8 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     string sucess = data[offset + 3].ToString();
                     if (sucess == "1")
                     {
-                        byte[] VersionCode = new byte[data[(offset + 2)] - 2];
-                        Array.Copy(data, offset + 4, VersionCode, 0, data[offset + 2] - 2);
+                        byte[] VersionCode = new byte[data[(offset + 2)] - 1];
+                        Array.Copy(data, offset + 4, VersionCode, 0, data[offset + 2] - 1);
                         vender = System.Text.Encoding.Default.GetString(VersionCode);
                     }
                     strlog = readername + "," + data[offset + 1].ToString("X") + ",1," + sucess + "," + vender;
@@ -653,7 +653,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                 }
                 else if (data[offset + 2] == 8)
                 {
-                    strlog = readername + "," + data[offset + 1].ToString("X") + ",1," + data[offset + 2].ToString() + "," + data[offset + 3].ToString() + "," + data[offset + 4].ToString() + "," + data[offset + 5].ToString() + "," + data[offset + 6].ToString() + "," + data[offset + 7].ToString() + "," + data[offset + 8].ToString() + "," + data[offset + 9].ToString() + "," + data[offset + 10].ToString() + "," + data[offset + 11].ToString();
+                    strlog = readername + "," + data[offset + 1].ToString("X") + ",1," + data[offset + 2].ToString() + "," + data[offset + 3].ToString() + "," + data[offset + 4].ToString() + "," + data[offset + 5].ToString() + "," + data[offset + 6].ToString() + "," + data[offset + 7].ToString() + "," + data[offset + 8].ToString() + "," + data[offset + 9].ToString() + "," + data[offset + 10].ToString();
                 }
                 else
                 {

@@ -4,7 +4,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 {
     /// <summary>
     /// Drives the gate machine over a serial port. Each command stores its number in LastCmd before
-    /// writing, and every received chunk is read against that number, so only the reply to the most
+    /// writing, and every received reply is read against that number, so only the reply to the most
     /// recent command is recognised.
     /// </summary>
     public class RFIDChannelMachine
@@ -34,12 +34,19 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         private StopBits stopbits = StopBits.One;
         public SerialPort serialPort;
         /// <summary>
+        /// Chunks of a reply that has not yet ended in CR LF.
+        /// </summary>
+        private System.Collections.Generic.List<byte> RecvBuffer = new System.Collections.Generic.List<byte>();
+        /// <summary>
         /// Builds a new port with the fixed 9600, 8 data bits, no parity, one stop bit settings and
         /// opens it. Open throws if the port is missing or already in use; that exception reaches
         /// the caller, so true is returned only after a successful open.
         /// </summary>
         public bool ComStart(string portName)
         {
+            // A port still open from an earlier start is closed before it is replaced.
+            if (this.serialPort != null && this.serialPort.IsOpen)
+                this.serialPort.Close();
             this.ComSR(portName, baudRate, dataBits, parity, stopbits);
             this.serialPort.Open();
             return true;
@@ -70,7 +77,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         /// <summary>
         /// Runs on the SerialPort event thread, not the UI thread, so Windows Forms handlers must
         /// marshal before touching controls. Reads only what is buffered right now and passes that
-        /// chunk on as one unit; any failure is swallowed and nothing is raised.
+        /// chunk on to be collected into a reply; any failure is swallowed and nothing is raised.
         /// </summary>
         public void Data_Recive(object sender, SerialDataReceivedEventArgs e)
         {
@@ -258,10 +265,19 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         }
         /// <summary>
         /// Dispatches on the last command sent, not on the content of the data; an unknown or zero
-        /// LastCmd drops the chunk.
+        /// LastCmd drops the reply. A reply may come in several chunks, so they are collected until
+        /// one ends in CR LF, and the reply is then read whole.
         /// </summary>
         public void ChannelMachine_Respond(byte[] data)
         {
+            this.RecvBuffer.AddRange(data);
+            int count = this.RecvBuffer.Count;
+            if (count < 2 || this.RecvBuffer[count - 2] != 13 || this.RecvBuffer[count - 1] != 10)
+            {
+                return;
+            }
+            data = this.RecvBuffer.ToArray();
+            this.RecvBuffer.Clear();
             switch (this.LastCmd)
             {
                 case 1:
@@ -294,8 +310,8 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             }
         }
         /// <summary>
-        /// Drops the last two bytes of the chunk and decodes the rest with the system ANSI code
-        /// page. A chunk shorter than two bytes throws inside the try, so the event still fires
+        /// Drops the last two bytes of the reply and decodes the rest with the system ANSI code
+        /// page. A reply shorter than two bytes throws inside the try, so the event still fires
         /// with empty text; exactly two bytes gives "Version," with nothing after it.
         /// </summary>
         public void VersionRespond(byte[] data)
@@ -315,9 +331,8 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             this.showChannelMachine(e);
         }
         /// <summary>
-        /// The chunk must equal one of the two expected replies byte for byte. The first gives
-        /// "WorkState,1" and the second "WorkState,0"; anything else raises nothing, including a
-        /// reply split across two chunks.
+        /// The reply must equal one of the two expected replies byte for byte. The first gives
+        /// "WorkState,1" and the second "WorkState,0"; anything else raises nothing.
         /// </summary>
         public void WorkStateRespond(byte[] data)
         {

@@ -182,6 +182,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             if (Serial != null)
             {
                 Serial.PortClose();
+                com_state = false;
                 // The timer stays on while the network side is still open.
                 if (!net_state)
                 {
@@ -2550,8 +2551,8 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             {
                 // APN, user and password each take a fixed 16-byte slot, filled with zeros and
                 // encoded with the system ANSI code page (Encoding.Default). A value that encodes
-                // to more than 16 bytes throws. The empty catch below then skips the send, and the
-                // method still returns "0".
+                // to more than 16 bytes throws. The catch below then skips the send and returns
+                // "-4", as for a failed send.
                 byte[] APNArray = new byte[16];
                 System.Text.Encoding.Default.GetBytes(APN).CopyTo(APNArray, 0);
                 byte[] USRArray = new byte[16];
@@ -2575,7 +2576,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     return "-4";
                 }
             }
-            catch { }
+            catch { return "-4"; }
             return "0";
         }
         /// <summary>
@@ -2599,7 +2600,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             {
                 // SSID takes a 16-byte slot and the password a 64-byte slot, both filled with
                 // zeros and encoded with Encoding.Default. As in SetSIMConfig, an overlong value
-                // throws, and the catch makes the method return "0" without sending.
+                // throws, and the catch makes the method return "-4" without sending.
                 byte[] SSIDArray = new byte[16];
                 System.Text.Encoding.Default.GetBytes(SSID).CopyTo(SSIDArray, 0);
                 byte[] PwdArray = new byte[64];
@@ -2628,7 +2629,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     return "-4";
                 }
             }
-            catch { }
+            catch { return "-4"; }
             return "0";
         }
         /// <summary>
@@ -3910,7 +3911,8 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         {
             byte cmd = 0x51;
             byte[] coding = this.cmd.StrToHexByte(codingdata);
-            byte[] data = new byte[coding.Length + 2 + 4 + 1];
+            // The coding bytes start at 7 and a 0 follows them.
+            byte[] data = new byte[coding.Length + 2 + 4 + 1 + 1];
             data[0] = 0x20;//设置
             data[1] = 0x00;
             data[2] = time; data[3] = rssi;
