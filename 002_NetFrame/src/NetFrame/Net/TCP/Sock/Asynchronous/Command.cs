@@ -230,7 +230,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         /// <summary>
         /// The newest frame sent on the connection with one of the command bytes, or null.
         /// </summary>
-        private byte[] LastRequest(AsyncSocketState state, params byte[] cmds)
+        internal byte[] LastRequest(AsyncSocketState state, params byte[] cmds)
         {
             lock (sentRequests)
             {
@@ -513,12 +513,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     machineParsing.GetMQTTTheme(frame, 0, len, state);
                     break;
                 case 0xD1:
-                    // Sub-command 21 answers ReadAreaCoding, or WriteAreaCoding, which asks with 20.
-                    request = LastRequest(state, 0x51);
-                    if (frame[3] == 0x21 && request != null && request[3] == 0x20)
-                        machineParsing.Set_AreaCoding_Respond(frame, 0, len, state);
-                    else
-                        machineParsing.ExtendCmdHandle(frame, 0, len, state);
+                    machineParsing.ExtendCmdHandle(frame, 0, len, state);
                     break;
                 case 0xD3:
                     moduleParsing.GetAntPercentage(frame, 0, len, state);

@@ -61,7 +61,16 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     break;
                 //设置与获取主机设置的地区编码
                 case 0x21:
-                    Get_AreaCoding_Respond(hexbyte, offset, len, clientstate);
+                    // The reply to WriteAreaCoding, which asks with 20, is the set reply.
+                    byte[] request = cmd.LastRequest(clientstate, 0x51);
+                    if (request != null && request[3] == 0x20)
+                    {
+                        Set_AreaCoding_Respond(hexbyte, offset, len, clientstate);
+                    }
+                    else
+                    {
+                        Get_AreaCoding_Respond(hexbyte, offset, len, clientstate);
+                    }
                     break;
                 //获取4G信号指标
                 case 0x30:
