@@ -128,7 +128,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     Issuccessful = SendBuff(data);
                     IsResetSerialCount = 0;
                     IsOpenSerialing = false;
-                    cmd.SendReaderNotiveMsg("3", state);
+                    cmd.SendReaderNotiveMsg(NoticeType.SerialErrorReset, state);
                 }
             }
             return Issuccessful;
@@ -426,7 +426,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 
                             if (reader.com_state) //<防止打开时候调用关闭>避免3次重连
                             {
-                                cmd.SendReaderNotiveMsg("3", state);
+                                cmd.SendReaderNotiveMsg(NoticeType.SerialErrorReset, state);
                             }
                             else
                             {

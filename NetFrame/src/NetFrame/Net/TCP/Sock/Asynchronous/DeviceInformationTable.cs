@@ -58,7 +58,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                 // Marking "NG" is what lets Update remove this reader later.
                 state.state = "NG";
                 state.DisConnectTime = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff");
-                cmd.SendReaderNotiveMsg("1", state);
+                cmd.SendReaderNotiveMsg(NoticeType.DisConnect, state);
             }
         }
 

@@ -143,11 +143,11 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 		/// <param name="devID"></param>
 		public void Save_NFC(byte[] data, AsyncSocketState clientstate, string devID)
 		{
-			bool checkok = CheckNFCData(data, clientstate, devID, 0x50);//检查NFC数据的和校验
+			bool checkok = CheckNFCData(data, clientstate, devID, NFCTypes.NFCHead);//检查NFC数据的和校验
 			if (!checkok)
 			{
 				// The bytes are in the buffer already, so the second look adds none.
-				checkok = CheckNFCData(new byte[0], clientstate, devID, 0xF0);//检查NFC数据的和校验
+				checkok = CheckNFCData(new byte[0], clientstate, devID, NFCTypes.ERROR);//检查NFC数据的和校验
 			}
 
 			// Handled or not, the reply leaves nothing in the buffer for the next one.
@@ -201,16 +201,16 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 		{
 			switch (data[3])
 			{
-				case (byte)0x22:
+				case NFCTypes.ReadTags:
 					GET_ReadTags(data, clientstate, devID);
 					break;
-				case (byte)0x16:
+				case NFCTypes.Authenticate:
 					GET_Authenticate(data, clientstate, devID);
 					break;
-				case (byte)0x17:
+				case NFCTypes.ReadBlock:
 					GET_ReadBlock(data, clientstate, devID);
 					break;
-				case (byte)0x18:
+				case NFCTypes.WriteBlock:
 					GET_WriteBlock(data, clientstate, devID);
 					break;
 			}
@@ -229,7 +229,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 			string sTagUUIDLen = "";
 			try
 			{
-				if (data[0] == 0x50)//读卡信息正确 
+				if (data[0] == NFCTypes.NFCHead)//读卡信息正确 
 				{
 					sTagDataLen = data[4].ToString("X2") + data[5].ToString("X2");
 					sTagUUIDLen = data[6].ToString("X2");
@@ -240,7 +240,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 
 					sReader = devID + ',' + data[0].ToString("X2") + "," + data[3].ToString("X2") + "," + sTagContext + "," + sTagDataLen + "," + sTagUUIDLen;
 				}
-				else if (data[0] == 0xF0)//命令不成功
+				else if (data[0] == NFCTypes.ERROR)//命令不成功
 				{
 					sReader = devID + ',' + data[0].ToString("X2") + "," + data[3].ToString("X2") + "," + data[4].ToString("X2");
 				}
@@ -261,12 +261,12 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 			string sReader = "";
 			try
 			{
-				if (data[0] == 0x50)
+				if (data[0] == NFCTypes.NFCHead)
 				{
 					
 					sReader = devID + ',' + data[0].ToString("X2") + "," + data[3].ToString("X2") + ",";
 				}
-				else if (data[0] == 0xF0)//命令不成功
+				else if (data[0] == NFCTypes.ERROR)//命令不成功
 				{
 					sReader = devID + ',' + data[0].ToString("X2") + "," + data[3].ToString("X2") + "," + data[4].ToString("X2") ;
 				}
@@ -286,7 +286,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 			string sReadValue = "";
 			try
 			{
-				if (data[0] == 0x50)
+				if (data[0] == NFCTypes.NFCHead)
 				{ 
 					int datelen = data[2];
 					byte[] readData = new byte[datelen];
@@ -298,7 +298,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 					sReadValue = sReadValue.Replace("-","");
 					sReader = devID + ',' + data[0].ToString("X2") + "," + data[3].ToString("X2") + "," + sReadValue;
 				}
-				else if (data[0] == 0xF0)//命令不成功
+				else if (data[0] == NFCTypes.ERROR)//命令不成功
 				{
 					sReader = devID + ',' + data[0].ToString("X2") + "," + data[3].ToString("X2") + "," + data[4].ToString("X2");
 				}
@@ -317,12 +317,12 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 			string sReader = "";
 			try
 			{
-				if (data[0] == 0x50)
+				if (data[0] == NFCTypes.NFCHead)
 				{
 					
 					sReader = devID + ',' + data[0].ToString("X2") + "," + data[3].ToString("X2") + ",";
 				}
-				else if (data[0] == 0xF0)//命令不成功
+				else if (data[0] == NFCTypes.ERROR)//命令不成功
 				{
 					sReader = devID + ',' + data[0].ToString("X2") + "," + data[3].ToString("X2") + "," + data[4].ToString("X2");
 				}
@@ -349,16 +349,16 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 		/// <param name="devID"></param>
 		public void Save_FIN(byte[] data, AsyncSocketState clientstate, string devID)
 		{
-			if (data[1] == 0x43 || IsRecvUser)
+			if (data[1] == FinTypes.MD_RU_FILE_X || IsRecvUser)
 			{
 				//获取用户数据
 				FIN_UserData(data, clientstate, devID);
 			}
-			else if (data[1] == 0xAB || IsRecvTemp)
+			else if (data[1] == FinTypes.MD_RT_FILE_X || IsRecvTemp)
 			{
 				//发送模板
 				FIN_Template(data, clientstate, devID);
-				if (data[1] == 0xAB && data[2] == 0x00 && data[3] == 0x00 && data[12] == 0x0a)
+				if (data[1] == FinTypes.MD_RT_FILE_X && data[2] == 0x00 && data[3] == 0x00 && data[12] == FinTypes.FinEnd)
 				{
 					IsRecvTemp = false;
 				}
@@ -496,13 +496,13 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 					if (TempDataLen >= (TempSize + 13 + 13 * (NowSubcontract + 1)) && IsSendOkToModule == true)
 					{
 						byte[] _TempData = new byte[13];
-						_TempData[0] = 0x70;
-						_TempData[1] = 0xAB;
+						_TempData[0] = FinTypes.FinHead;
+						_TempData[1] = FinTypes.MD_RT_FILE_X;
 						_TempData[2] = (byte)TotalSubcontract;
 						_TempData[4] = (byte)(NowSubcontract + 1);
 						_TempData[10] = 0x83;
 						_TempData[11] = GetCheckSum(_TempData);
-						_TempData[12] = 0x0A;
+						_TempData[12] = FinTypes.FinEnd;
 						
 						byte[] fingerTemp = new byte[15]; fingerTemp[0] = (byte)1; fingerTemp[1] = (byte)0;
 						Array.Copy(_TempData, 0, fingerTemp, 2, 13);
@@ -609,61 +609,61 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 		{
 			switch (data[1])
 			{
-				case 0x18://1:N比对
+				case FinTypes.MD_VERIFY_SCAN://1:N比对
 					MD_VERIFY_SCAN(data, clientstate, devID);
 					break;
-				case 0x15://注册指模
+				case FinTypes.MD_ENROLL_SCAN://注册指模
 					MD_ENROLL_SCAN(data, clientstate, devID);
 					break;
-				case 0x2F://取消指纹录入
+				case FinTypes.MD_IDENTIFY_FREE://取消指纹录入
 					MD_IDENTIFY_FREE(data, clientstate, devID);
 					break;
-				case 0xF1://添加用户
+				case FinTypes.MD_ADD_USER://添加用户
 					MD_ADD_USER(data, clientstate, devID);
 					break;
-				case 0xCC://断开连接
+				case FinTypes.MD_DISCONNECT://断开连接
 					MD_DISCONNECT(data, clientstate, devID);
 					break;
-				case 0xF2://读取用户信息
+				case FinTypes.MD_READ_USER://读取用户信息
 					MD_READ_USER(data, clientstate, devID);
 					break;
-				case 0xF3://删除用户
+				case FinTypes.MD_DELETE_USER://删除用户
 					MD_DELETE_USER(data, clientstate, devID);
 					break;
-				case 0xF5://删除所有用户
+				case FinTypes.MD_DEL_ALL_USER://删除所有用户
 					MD_DEL_ALL_USER(data, clientstate, devID);
 					break;
-				case 0x4B://下载时钟
+				case FinTypes.MD_GET_TIME://下载时钟
 					MD_GET_TIME(data, clientstate, devID);
 					break;
-				case 0x4A://上传时钟
+				case FinTypes.MD_SET_TIME://上传时钟
 					MD_SET_TIME(data, clientstate, devID);
 					break;
-				case 0x13://查询指模
+				case FinTypes.MD_SYS_RP://查询指模
 					MD_SYS_RP(data, clientstate, devID);
 					break;
-				case 0x26://删除模板
+				case FinTypes.MD_DEL_TMP://删除模板
 					MD_DEL_TMP(data, clientstate, devID);
 					break;
-				case 0x27://删除所有模板
+				case FinTypes.MD_DEL_ALL_TMP://删除所有模板
 					MD_DEL_ALL_TMP(data, clientstate, devID);
 					break;
 
-				case 0x42://上传文件帧
+				case FinTypes.MD_WU_FILE_X://上传文件帧
 					MD_WU_FILE_X(data, clientstate, devID);
 					break;
-				case 0xAA://下载文件帧结尾
+				case FinTypes.MD_WT_FILE_X://下载文件帧结尾
 					MD_WT_FILE_X(data, clientstate, devID);
 					break;
-				case 0xD0://重启模块
+				case FinTypes.MD_RESET://重启模块
 					MD_RESET(data, clientstate, devID);
 					break;
-				case 0xA0://导出所有用户
+				case FinTypes.MD_LOAD_USER_X://导出所有用户
 					MD_LOAD_USER_X(data, clientstate, devID);
 					break;
 			}
 			// A frame with A0 in place was handled by its case already.
-			if (IsRecvAllUser && data[1] != 0xA0)
+			if (IsRecvAllUser && data[1] != FinTypes.MD_LOAD_USER_X)
 			{
 				MD_LOAD_USER_X(data, clientstate, devID);
 			}
@@ -677,25 +677,25 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 		{
 			switch (reader.LastCmdByte)
 			{
-				case 0x6E://查询固件版本
+				case FinTypes.FVersion://查询固件版本
 					GET_FVersion(data, clientstate, devID);
 					break;
-				case 0x6F://查询模块序列码号
+				case FinTypes.SerialNumber://查询模块序列码号
 					GET_SerialNumber(data, clientstate, devID);
 					break;
-				case 0x6D://查询模块ID号
+				case FinTypes.ModuleID://查询模块ID号
 					GET_ModuleID(data, clientstate, devID);
 					break;
-				case 0x73://查询指纹数
+				case FinTypes.FinNumber://查询指纹数
 					GET_FinNumber(data, clientstate, devID);
 					break;
-				case 0x7A://查询用户数
+				case FinTypes.UserNumber://查询用户数
 					GET_UserNumber(data, clientstate, devID);
 					break;
-				case 0x89://查询创建日期
+				case FinTypes.CreateDay://查询创建日期
 					GET_CreateDay(data, clientstate, devID);
 					break;
-				case 0x50://查询工作模式
+				case FinTypes.WorkMode://查询工作模式
 					GET_WorkMode(data, clientstate, devID);
 					break;
 			}
@@ -1205,7 +1205,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 			string sReader = "";
 			try
 			{
-				if (data[1] == 0xA0 && data[10] == 0x61)
+				if (data[1] == FinTypes.MD_LOAD_USER_X && data[10] == 0x61)
 				{
 					byte[] _DataLen = new byte[4];
 					_DataLen[0] = data[2];

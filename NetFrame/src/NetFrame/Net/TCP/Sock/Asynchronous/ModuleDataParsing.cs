@@ -814,27 +814,27 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             switch (data[offset + 3])
             {
                 // Codes 0 and 4-7 share one handler, which just echoes the sub-command in hex.
-                case 0:
-                case 4:
-                case 5:
-                case 6:
-                case 7:
+                case Activetypes.INIT_PARAMETER:
+                case Activetypes.START_CARRER_DETECTION:
+                case Activetypes.STOP_CARRER_DETECTION:
+                case Activetypes.RESTART:
+                case Activetypes.SIMPLE_FLITER:
                     InitParameter(data, offset, len, clientstate);
                     break;
 
-                case 8:
+                case Activetypes.RSSI_SET:
                     POLICE_RSSI_SET(data, offset, len, clientstate);
                     break;
 
-                case 64:
+                case Activetypes.READ_INFO:
                     ReadInfo(data, offset, len, clientstate);
                     break;
 
-                case 65:
+                case Activetypes.MODULE_VERSION:
                     ModuleVersion(data, offset, len, clientstate);
                     break;
 
-                case 72:
+                case Activetypes.RSSI_GET:
                     POLICE_RSSI_GET(data, offset, len, clientstate);
                     break;
 

@@ -4753,8 +4753,8 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] temp = new byte[10];
             byte cmd = 0x55;
             byte[] FrameContent = new byte[45];
-            FrameContent[0] = 0x70;
-            FrameContent[1] = 0xF1;
+            FrameContent[0] = FinTypes.FinHead;
+            FrameContent[1] = FinTypes.MD_ADD_USER;
             Array.Copy(temp, 0, FrameContent, 2, 4);//年月日时分秒
             FrameContent[6] = 0x20;
             Array.Copy(temp, 0, FrameContent, 7, 4);//所属入席
@@ -4816,13 +4816,13 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         {
             byte cmd = 0x55;
             byte[] FrameContent = new byte[7];
-            FrameContent[0] = 0x70;
-            FrameContent[1] = 0x18;
+            FrameContent[0] = FinTypes.FinHead;
+            FrameContent[1] = FinTypes.MD_VERIFY_SCAN;
             FrameContent[2] = UserID;
             FrameContent[3] = 0x00;
             FrameContent[4] = 0x61;
             FrameContent[5] = 0xFF;
-            FrameContent[6] = 0x0A;
+            FrameContent[6] = FinTypes.FinEnd;
             // The 0xFF placeholder at index 5 lies outside GetCheckSum's range, which stops before
             // Length − 2, so it is simply replaced.
             FrameContent[5] = GetCheckSum(FrameContent);
@@ -4854,8 +4854,8 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte LocationChannel = 0x00;
 
             byte[] FrameContent = new byte[13];
-            FrameContent[0] = 0x70;
-            FrameContent[1] = 0x15;
+            FrameContent[0] = FinTypes.FinHead;
+            FrameContent[1] = FinTypes.MD_ENROLL_SCAN;
             FrameContent[2] = BitConverter.GetBytes(UserID)[0];
             FrameContent[3] = BitConverter.GetBytes(UserID)[1];
             FrameContent[4] = BitConverter.GetBytes(FinID)[0];
@@ -4866,7 +4866,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             FrameContent[9] = 0x00;
             FrameContent[10] = 0x71;
             FrameContent[11] = 0xff;
-            FrameContent[12] = 0x0a;
+            FrameContent[12] = FinTypes.FinEnd;
             // Same as in CheckUser: the placeholder at index 11 is excluded from the sum and then
             // replaced.
             FrameContent[11] = GetCheckSum(FrameContent);
@@ -4896,12 +4896,12 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 
             byte[] temp = new byte[10];
             byte[] FrameContent = new byte[13];
-            FrameContent[0] = 0x70;
-            FrameContent[1] = 0x13;
+            FrameContent[0] = FinTypes.FinHead;
+            FrameContent[1] = FinTypes.MD_SYS_RP;
             Array.Copy(temp, 0, FrameContent, 2, 8);
-            FrameContent[10] = 0x6E;
+            FrameContent[10] = FinTypes.FVersion;
             FrameContent[11] = GetCheckSum(FrameContent);
-            FrameContent[12] = 0x0A;
+            FrameContent[12] = FinTypes.FinEnd;
             byte[] datainformat0 = new byte[FrameContent.Length + 2];//源数据标识
             datainformat0[0] = 0x01;
             datainformat0[1] = 0x00;
@@ -4910,7 +4910,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             // Set before Send, so anything reading LastCmdByte while this reply is handled sees
             // this query's byte. The sibling queries share sub-command 0x13 and differ only in
             // index 10.
-            LastCmdByte = 0x6E;
+            LastCmdByte = FinTypes.FVersion;
             if (!Send(state, buffer))
             {
                 return "-4";
@@ -4928,14 +4928,14 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte cmd = 0x55;
 
             byte[] FrameContent = new byte[13];
-            FrameContent[0] = 0x70;
-            FrameContent[1] = 0xCC;
+            FrameContent[0] = FinTypes.FinHead;
+            FrameContent[1] = FinTypes.MD_DISCONNECT;
             for (int i = 2; i < 11; i++)
             {
                 FrameContent[i] = 0x00;
             }
             FrameContent[FrameContent.Length - 2] = GetCheckSum(FrameContent);
-            FrameContent[FrameContent.Length - 1] = 0x0A;
+            FrameContent[FrameContent.Length - 1] = FinTypes.FinEnd;
             byte[] datainformat0 = new byte[FrameContent.Length + 2];//源数据标识
             datainformat0[0] = 0x01;
             datainformat0[1] = 0x00;
@@ -4961,12 +4961,12 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         {
             byte cmd = 0x55;
             byte[] FrameContent = new byte[13];
-            FrameContent[0] = 0x70;
-            FrameContent[1] = 0xF2;
+            FrameContent[0] = FinTypes.FinHead;
+            FrameContent[1] = FinTypes.MD_READ_USER;
             FrameContent[2] = BitConverter.GetBytes(UserID)[0];
             FrameContent[3] = BitConverter.GetBytes(UserID)[1];
             FrameContent[FrameContent.Length - 2] = GetCheckSum(FrameContent);
-            FrameContent[FrameContent.Length - 1] = 0x0A;
+            FrameContent[FrameContent.Length - 1] = FinTypes.FinEnd;
             byte[] datainformat0 = new byte[FrameContent.Length + 2];//源数据标识
             datainformat0[0] = 0x01;
             datainformat0[1] = 0x00;
@@ -4993,12 +4993,12 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         {
             byte cmd = 0x55;
             byte[] FrameContent = new byte[13];
-            FrameContent[0] = 0x70;
-            FrameContent[1] = 0xF3;
+            FrameContent[0] = FinTypes.FinHead;
+            FrameContent[1] = FinTypes.MD_DELETE_USER;
             FrameContent[2] = BitConverter.GetBytes(UserID)[0];
             FrameContent[3] = BitConverter.GetBytes(UserID)[1];
             FrameContent[FrameContent.Length - 2] = GetCheckSum(FrameContent);
-            FrameContent[FrameContent.Length - 1] = 0x0A;
+            FrameContent[FrameContent.Length - 1] = FinTypes.FinEnd;
             byte[] datainformat0 = new byte[FrameContent.Length + 2];//源数据标识
             datainformat0[0] = 0x01;
             datainformat0[1] = 0x00;
@@ -5024,15 +5024,15 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte cmd = 0x55;
 
             byte[] FrameContent = new byte[13];
-            FrameContent[0] = 0x70;
-            FrameContent[1] = 0xF5;
+            FrameContent[0] = FinTypes.FinHead;
+            FrameContent[1] = FinTypes.MD_DEL_ALL_USER;
             FrameContent[2] = 0x00;
             for (int i = 3; i < 11; i++)
             {
                 FrameContent[i] = 0x00;
             }
             FrameContent[FrameContent.Length - 2] = GetCheckSum(FrameContent);
-            FrameContent[FrameContent.Length - 1] = 0x0A;
+            FrameContent[FrameContent.Length - 1] = FinTypes.FinEnd;
             byte[] datainformat0 = new byte[FrameContent.Length + 2];//源数据标识
             datainformat0[0] = 0x01;
             datainformat0[1] = 0x00;
@@ -5060,8 +5060,8 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         {
             byte cmd = 0x55;
             byte[] FrameContent = new byte[13];
-            FrameContent[0] = 0x70;
-            FrameContent[1] = 0x26;
+            FrameContent[0] = FinTypes.FinHead;
+            FrameContent[1] = FinTypes.MD_DEL_TMP;
             FrameContent[2] = BitConverter.GetBytes(UserID)[0];
             FrameContent[3] = BitConverter.GetBytes(UserID)[1];
             FrameContent[4] = BitConverter.GetBytes(FinID)[0];
@@ -5072,7 +5072,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             FrameContent[9] = 0x00;
             FrameContent[10] = 0x77;
             FrameContent[11] = 0xFF;
-            FrameContent[12] = 0x0A;
+            FrameContent[12] = FinTypes.FinEnd;
             FrameContent[11] = GetCheckSum(FrameContent);
             byte[] datainformat0 = new byte[FrameContent.Length + 2];//源数据标识
             datainformat0[0] = 0x01;
@@ -5098,12 +5098,12 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         {
             byte cmd = 0x55;
             byte[] FrameContent = new byte[13];
-            FrameContent[0] = 0x70;
-            FrameContent[1] = 0x27;
+            FrameContent[0] = FinTypes.FinHead;
+            FrameContent[1] = FinTypes.MD_DEL_ALL_TMP;
             // Hard-coded checksum. With indices 2 to 10 zero, 0x70 + 0x27 = 0x97, which is the
             // value GetCheckSum would give.
             FrameContent[11] = 0x97;
-            FrameContent[12] = 0x0A;
+            FrameContent[12] = FinTypes.FinEnd;
             byte[] datainformat0 = new byte[FrameContent.Length + 2];//源数据标识
             datainformat0[0] = 0x01;
             datainformat0[1] = 0x00;
@@ -5126,11 +5126,11 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte cmd = 0x55;
 
             byte[] FrameContent = new byte[13];
-            FrameContent[0] = 0x70;
-            FrameContent[1] = 0xD0;
+            FrameContent[0] = FinTypes.FinHead;
+            FrameContent[1] = FinTypes.MD_RESET;
             // Hard-coded checksum: 0x70 + 0xD0 = 0x140, whose low byte is 0x40.
             FrameContent[11] = 0x40;
-            FrameContent[12] = 0x0A;
+            FrameContent[12] = FinTypes.FinEnd;
 
             byte[] datainformat0 = new byte[FrameContent.Length + 2];//源数据标识
             datainformat0[0] = 0x01;
@@ -5146,10 +5146,10 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                 // The second frame is sent only if the first was handed off. Its checksum is 0x70
                 // + 0xCC = 0x13C, whose low byte is 0x3C.
                 FrameContent = new byte[13];
-                FrameContent[0] = 0x70;
-                FrameContent[1] = 0xCC;
+                FrameContent[0] = FinTypes.FinHead;
+                FrameContent[1] = FinTypes.MD_DISCONNECT;
                 FrameContent[11] = 0x3C;
-                FrameContent[12] = 0x0A;
+                FrameContent[12] = FinTypes.FinEnd;
 
                 datainformat0 = new byte[FrameContent.Length + 2];//源数据标识
                 datainformat0[0] = 0x01;
@@ -5181,15 +5181,15 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte cmd = 0x55;
 
             byte[] FrameContent = new byte[13];
-            FrameContent[0] = 0x70;
-            FrameContent[1] = 0x4B;
+            FrameContent[0] = FinTypes.FinHead;
+            FrameContent[1] = FinTypes.MD_GET_TIME;
             FrameContent[2] = 0x00;
             for (int i = 3; i < 11; i++)
             {
                 FrameContent[i] = 0x00;
             }
             FrameContent[FrameContent.Length - 2] = GetCheckSum(FrameContent);
-            FrameContent[FrameContent.Length - 1] = 0x0A;
+            FrameContent[FrameContent.Length - 1] = FinTypes.FinEnd;
             byte[] datainformat0 = new byte[FrameContent.Length + 2];//源数据标识
             datainformat0[0] = 0x01;
             datainformat0[1] = 0x00;
@@ -5216,8 +5216,8 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             int[] time = GetNowTime();
             byte cmd = 0x55;
             byte[] FrameContent = new byte[21];
-            FrameContent[0] = 0x70;
-            FrameContent[1] = 0x4A;
+            FrameContent[0] = FinTypes.FinHead;
+            FrameContent[1] = FinTypes.MD_SET_TIME;
             // Year, month and day go in as single bytes; GetNowTime already subtracted 2000 from
             // the year.
             FrameContent[2] = (byte)time[0];
@@ -5235,7 +5235,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             {
                 FrameContent[11] += FrameContent[i];
             }
-            FrameContent[12] = 0X0A;
+            FrameContent[12] = FinTypes.FinEnd;
             FrameContent[13] = (byte)time[3];
             FrameContent[14] = (byte)time[4];
             FrameContent[15] = (byte)time[5];
@@ -5277,18 +5277,18 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 
             byte[] temp = new byte[10];
             byte[] FrameContent = new byte[13];
-            FrameContent[0] = 0x70;
-            FrameContent[1] = 0x13;
+            FrameContent[0] = FinTypes.FinHead;
+            FrameContent[1] = FinTypes.MD_SYS_RP;
             Array.Copy(temp, 0, FrameContent, 2, 8);
-            FrameContent[10] = 0x6F;
+            FrameContent[10] = FinTypes.SerialNumber;
             FrameContent[11] = GetCheckSum(FrameContent);
-            FrameContent[12] = 0x0A;
+            FrameContent[12] = FinTypes.FinEnd;
             byte[] datainformat0 = new byte[FrameContent.Length + 2];//源数据标识
             datainformat0[0] = 0x01;
             datainformat0[1] = 0x00;
             Array.Copy(FrameContent, 0, datainformat0, 2, FrameContent.Length);
             byte[] buffer = this.cmd.PackSelector(state, datainformat0, cmd);
-            LastCmdByte = 0x6F;
+            LastCmdByte = FinTypes.SerialNumber;
             if (!Send(state, buffer))
             {
                 return "-4";
@@ -5310,18 +5310,18 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 
             byte[] temp = new byte[10];
             byte[] FrameContent = new byte[13];
-            FrameContent[0] = 0x70;
-            FrameContent[1] = 0x13;
+            FrameContent[0] = FinTypes.FinHead;
+            FrameContent[1] = FinTypes.MD_SYS_RP;
             Array.Copy(temp, 0, FrameContent, 2, 8);
-            FrameContent[10] = 0x6D;
+            FrameContent[10] = FinTypes.ModuleID;
             FrameContent[11] = GetCheckSum(FrameContent);
-            FrameContent[12] = 0x0A;
+            FrameContent[12] = FinTypes.FinEnd;
             byte[] datainformat0 = new byte[FrameContent.Length + 2];//源数据标识
             datainformat0[0] = 0x01;
             datainformat0[1] = 0x00;
             Array.Copy(FrameContent, 0, datainformat0, 2, FrameContent.Length);
             byte[] buffer = this.cmd.PackSelector(state, datainformat0, cmd);
-            LastCmdByte = 0x6D;
+            LastCmdByte = FinTypes.ModuleID;
             if (!Send(state, buffer))
             {
                 return "-4";
@@ -5342,18 +5342,18 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte cmd = 0x55;
             byte[] temp = new byte[10];
             byte[] FrameContent = new byte[13];
-            FrameContent[0] = 0x70;
-            FrameContent[1] = 0x13;
+            FrameContent[0] = FinTypes.FinHead;
+            FrameContent[1] = FinTypes.MD_SYS_RP;
             Array.Copy(temp, 0, FrameContent, 2, 8);
-            FrameContent[10] = 0x73;
+            FrameContent[10] = FinTypes.FinNumber;
             FrameContent[11] = GetCheckSum(FrameContent);
-            FrameContent[12] = 0x0A;
+            FrameContent[12] = FinTypes.FinEnd;
             byte[] datainformat0 = new byte[FrameContent.Length + 2];//源数据标识
             datainformat0[0] = 0x01;
             datainformat0[1] = 0x00;
             Array.Copy(FrameContent, 0, datainformat0, 2, FrameContent.Length);
             byte[] buffer = this.cmd.PackSelector(state, datainformat0, cmd);
-            LastCmdByte = 0x73;
+            LastCmdByte = FinTypes.FinNumber;
             if (!Send(state, buffer))
             {
                 return "-4";
@@ -5375,18 +5375,18 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 
             byte[] temp = new byte[10];
             byte[] FrameContent = new byte[13];
-            FrameContent[0] = 0x70;
-            FrameContent[1] = 0x13;
+            FrameContent[0] = FinTypes.FinHead;
+            FrameContent[1] = FinTypes.MD_SYS_RP;
             Array.Copy(temp, 0, FrameContent, 2, 8);
-            FrameContent[10] = 0x7A;
+            FrameContent[10] = FinTypes.UserNumber;
             FrameContent[11] = GetCheckSum(FrameContent);
-            FrameContent[12] = 0x0A;
+            FrameContent[12] = FinTypes.FinEnd;
             byte[] datainformat0 = new byte[FrameContent.Length + 2];//源数据标识
             datainformat0[0] = 0x01;
             datainformat0[1] = 0x00;
             Array.Copy(FrameContent, 0, datainformat0, 2, FrameContent.Length);
             byte[] buffer = this.cmd.PackSelector(state, datainformat0, cmd);
-            LastCmdByte = 0x7A;
+            LastCmdByte = FinTypes.UserNumber;
             if (!Send(state, buffer))
             {
                 return "-4";
@@ -5409,18 +5409,18 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 
             byte[] temp = new byte[10];
             byte[] FrameContent = new byte[13];
-            FrameContent[0] = 0x70;
-            FrameContent[1] = 0x13;
+            FrameContent[0] = FinTypes.FinHead;
+            FrameContent[1] = FinTypes.MD_SYS_RP;
             Array.Copy(temp, 0, FrameContent, 2, 8);
-            FrameContent[10] = 0x89;
+            FrameContent[10] = FinTypes.CreateDay;
             FrameContent[11] = GetCheckSum(FrameContent);
-            FrameContent[12] = 0x0A;
+            FrameContent[12] = FinTypes.FinEnd;
             byte[] datainformat0 = new byte[FrameContent.Length + 2];//源数据标识
             datainformat0[0] = 0x01;
             datainformat0[1] = 0x00;
             Array.Copy(FrameContent, 0, datainformat0, 2, FrameContent.Length);
             byte[] buffer = this.cmd.PackSelector(state, datainformat0, cmd);
-            LastCmdByte = 0x89;
+            LastCmdByte = FinTypes.CreateDay;
             if (!Send(state, buffer))
             {
                 return "-4";
@@ -5442,18 +5442,18 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 
             byte[] temp = new byte[10];
             byte[] FrameContent = new byte[13];
-            FrameContent[0] = 0x70;
-            FrameContent[1] = 0x13;
+            FrameContent[0] = FinTypes.FinHead;
+            FrameContent[1] = FinTypes.MD_SYS_RP;
             Array.Copy(temp, 0, FrameContent, 2, 8);
-            FrameContent[10] = 0x50;
+            FrameContent[10] = FinTypes.WorkMode;
             FrameContent[11] = GetCheckSum(FrameContent);
-            FrameContent[12] = 0x0A;
+            FrameContent[12] = FinTypes.FinEnd;
             byte[] datainformat0 = new byte[FrameContent.Length + 2];//源数据标识
             datainformat0[0] = 0x01;
             datainformat0[1] = 0x00;
             Array.Copy(FrameContent, 0, datainformat0, 2, FrameContent.Length);
             byte[] buffer = this.cmd.PackSelector(state, datainformat0, cmd);
-            LastCmdByte = 0x50;
+            LastCmdByte = FinTypes.WorkMode;
             if (!Send(state, buffer))
             {
                 return "-4";
@@ -5499,10 +5499,10 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte cmd = 0x55;
 
             byte[] FrameContent = new byte[13];
-            FrameContent[0] = 0x70;
-            FrameContent[1] = 0x43;
+            FrameContent[0] = FinTypes.FinHead;
+            FrameContent[1] = FinTypes.MD_RU_FILE_X;
             FrameContent[11] = GetCheckSum(FrameContent);
-            FrameContent[12] = 0x0A;
+            FrameContent[12] = FinTypes.FinEnd;
             byte[] datainformat0 = new byte[FrameContent.Length + 2];//源数据标识
             datainformat0[0] = 0x01;
             datainformat0[1] = 0x00;
@@ -5511,14 +5511,14 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             Send(state, buffer);
             Thread.Sleep(50);
             FrameContent = new byte[13];
-            FrameContent[0] = 0x70;
-            FrameContent[1] = 0x43;
+            FrameContent[0] = FinTypes.FinHead;
+            FrameContent[1] = FinTypes.MD_RU_FILE_X;
             FrameContent[2] = 0x01;
             // Index 10 is set before GetCheckSum runs, so it is counted: 0x70 + 0x43 + 0x01 + 0x83
             // = 0x137, which gives 0x37.
             FrameContent[10] = 0x83;
             FrameContent[11] = GetCheckSum(FrameContent);
-            FrameContent[12] = 0x0A;
+            FrameContent[12] = FinTypes.FinEnd;
             datainformat0 = new byte[FrameContent.Length + 2];//源数据标识
             datainformat0[0] = 0x01;
             // The second frame uses 0x01 as its second prefix byte, where the first frame used
@@ -5544,8 +5544,8 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] userdata = GetUserData(data);
 
             byte[] FrameContent = new byte[13];
-            FrameContent[0] = 0x70;
-            FrameContent[1] = 0x42;
+            FrameContent[0] = FinTypes.FinHead;
+            FrameContent[1] = FinTypes.MD_WU_FILE_X;
             // The total length goes little-endian in bytes 2 to 5 (BitConverter uses machine byte
             // order, which is little-endian on Windows x86 and x64).
             FrameContent[2] = BitConverter.GetBytes(userdata.Length)[0];
@@ -5553,21 +5553,21 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             FrameContent[4] = BitConverter.GetBytes(userdata.Length)[2];
             FrameContent[5] = BitConverter.GetBytes(userdata.Length)[3];
             FrameContent[11] = GetCheckSum(FrameContent);
-            FrameContent[12] = 0x0A;
+            FrameContent[12] = FinTypes.FinEnd;
             //CHECK
             byte[] Data_CHECK = new byte[13 + userdata.Length + 4];
             // Data_CHECK = a 13-byte check header + userdata + the 4-byte sum of userdata from
             // GetCheck. Header bytes 6 to 9 hold userdata.Length + 4.
             byte[] FrameContent_Check = new byte[13];
-            FrameContent_Check[0] = 0x70;
-            FrameContent_Check[1] = 0x42;
+            FrameContent_Check[0] = FinTypes.FinHead;
+            FrameContent_Check[1] = FinTypes.MD_WU_FILE_X;
             FrameContent_Check[4] = 0x01;
             FrameContent_Check[6] = BitConverter.GetBytes((userdata.Length + 4))[0];
             FrameContent_Check[7] = BitConverter.GetBytes((userdata.Length + 4))[1];
             FrameContent_Check[8] = BitConverter.GetBytes((userdata.Length + 4))[2];
             FrameContent_Check[9] = BitConverter.GetBytes((userdata.Length + 4))[3];
             FrameContent_Check[11] = GetCheckSum(FrameContent_Check);
-            FrameContent_Check[12] = 0x0A;
+            FrameContent_Check[12] = FinTypes.FinEnd;
             byte[] check_bytes = new byte[4];
             check_bytes[0] = GetCheck(userdata)[0];
             check_bytes[1] = GetCheck(userdata)[1];
@@ -5662,14 +5662,14 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] userdata = GetUserData(data);
 
             byte[] FrameContent = new byte[13];
-            FrameContent[0] = 0x70;
-            FrameContent[1] = 0XAA;
+            FrameContent[0] = FinTypes.FinHead;
+            FrameContent[1] = FinTypes.MD_WT_FILE_X;
             FrameContent[2] = BitConverter.GetBytes(userdata.Length)[0];
             FrameContent[3] = BitConverter.GetBytes(userdata.Length)[1];
             FrameContent[4] = BitConverter.GetBytes(userdata.Length)[2];
             FrameContent[5] = BitConverter.GetBytes(userdata.Length)[3];
             FrameContent[11] = GetCheckSum(FrameContent);
-            FrameContent[12] = 0x0A;
+            FrameContent[12] = FinTypes.FinEnd;
             byte[] datainformat0 = new byte[FrameContent.Length + 2];//源数据标识
             datainformat0[0] = 0x01;
             datainformat0[1] = 0x00;
@@ -5684,8 +5684,8 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             if (data.Length == 1)
             {
                 byte[] tempdata = new byte[1674 + 13];
-                tempdata[0] = 0x70;
-                tempdata[1] = 0XAA;
+                tempdata[0] = FinTypes.FinHead;
+                tempdata[1] = FinTypes.MD_WT_FILE_X;
                 tempdata[2] = 1;
                 tempdata[3] = 0;
                 tempdata[4] = 0;
@@ -5700,7 +5700,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                 }
                 int check = tempdata[11] & 0xFF;
                 tempdata[11] = (byte)check;
-                tempdata[12] = 0X0A;
+                tempdata[12] = FinTypes.FinEnd;
                 // Copies exactly 1670 bytes; userdata shorter than that throws.
                 Array.Copy(userdata, 0, tempdata, 13, 1674 - 4);
                 byte[] data_check = new byte[1674 - 4];
@@ -5761,8 +5761,8 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     if (i + 1 != n)
                     {
                         byte[] tempdata = new byte[3340 + 13 + 4];
-                        tempdata[0] = 0x70;
-                        tempdata[1] = 0XAA;
+                        tempdata[0] = FinTypes.FinHead;
+                        tempdata[1] = FinTypes.MD_WT_FILE_X;
                         // Part header: part count and part index as 2-byte little-endian values,
                         // part length + 4 in bytes 6 and 7, and the sum of bytes 0 to 10 in byte
                         // 11.
@@ -5779,7 +5779,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                         }
                         int check = tempdata[11] & 0xFF;
                         tempdata[11] = (byte)check;
-                        tempdata[12] = 0X0A;
+                        tempdata[12] = FinTypes.FinEnd;
                         // Each full part copies 3340 bytes starting at i × 3340.
                         Array.Copy(userdata, i * 3340, tempdata, 13, 3340);
                         byte[] data_check = new byte[3340];
@@ -5796,8 +5796,8 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                         // size.
                         if (ll == 0) ll = 3340;
                         byte[] tempdata = new byte[ll + 13 + 4];
-                        tempdata[0] = 0x70;
-                        tempdata[1] = 0XAA;
+                        tempdata[0] = FinTypes.FinHead;
+                        tempdata[1] = FinTypes.MD_WT_FILE_X;
                         tempdata[2] = BitConverter.GetBytes(n)[0];
                         tempdata[3] = BitConverter.GetBytes(n)[1];
                         tempdata[4] = BitConverter.GetBytes(i)[0];
@@ -5811,7 +5811,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                         }
                         int check = tempdata[11] & 0xFF;//保留低位字节
                         tempdata[11] = (byte)check;
-                        tempdata[12] = 0X0A;
+                        tempdata[12] = FinTypes.FinEnd;
                         // The last part copies only ll bytes.
                         Array.Copy(userdata, i * 3340, tempdata, 13, ll);
                         byte[] data_check = new byte[ll];
@@ -5951,7 +5951,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             string standby_two, string standby_three)
         {
             byte cmd = 0x55;
-            byte[] FrameContent = new byte[7] { 0x50, 0x00, 0x02, 0x22, 0x10, 0x26, 0x46 };
+            byte[] FrameContent = new byte[7] { NFCTypes.NFCHead, 0x00, 0x02, NFCTypes.ReadTags, 0x10, 0x26, 0x46 };
             // Card frames use 0x04 as the first prefix byte, where the module frames use 0x01.
             byte[] datainformat0 = new byte[FrameContent.Length + 2];//源数据标识
             datainformat0[0] = 0x04;
@@ -5979,10 +5979,10 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             // Frame: 0x50, 0x00, length, 0x16, key_type, addr, UID, key, XOR. The length byte is 2
             // + UID + key, so a 4-byte UID and a 6-byte key give 12.
             byte[] FrameContent = new byte[7 + UID.Length + key.Length];
-            FrameContent[0] = 0x50;
+            FrameContent[0] = NFCTypes.NFCHead;
             FrameContent[1] = 0x00;
             FrameContent[2] = (byte)(2 + UID.Length + key.Length);
-            FrameContent[3] = 0x16;
+            FrameContent[3] = NFCTypes.Authenticate;
             FrameContent[4] = key_type;
             FrameContent[5] = addr;
             Array.Copy(UID, 0, FrameContent, 6, UID.Length);
@@ -6012,7 +6012,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         {
             byte cmd = 0x55;
             // The trailing 0xFF is a placeholder. GetXOR leaves it out and it is then overwritten.
-            byte[] FrameContent = new byte[] { 0x50, 0x00, 0x01, 0x17,addr, 0xFF };
+            byte[] FrameContent = new byte[] { NFCTypes.NFCHead, 0x00, 0x01, NFCTypes.ReadBlock,addr, 0xFF };
             FrameContent[FrameContent.Length-1] = (byte)GetXOR(FrameContent); 
             byte[] datainformat0 = new byte[FrameContent.Length + 2];//源数据标识
             datainformat0[0] = 0x04;
@@ -6038,11 +6038,11 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         {
             byte cmd = 0x55;
             byte[] FrameContent = new byte[BlockData.Length + 6];
-            FrameContent[0] = 0x50;
+            FrameContent[0] = NFCTypes.NFCHead;
             FrameContent[1] = 0x00;
             // The length byte is BlockData.Length + 1: a 16-byte block gives 17.
             FrameContent[2] = (byte)(BlockData.Length + 1);
-            FrameContent[3] = 0x18;
+            FrameContent[3] = NFCTypes.WriteBlock;
             FrameContent[4] = addr;
             Array.Copy(BlockData, 0, FrameContent, 5, BlockData.Length);
             FrameContent[FrameContent.Length - 1] = (byte)GetXOR(FrameContent); 
