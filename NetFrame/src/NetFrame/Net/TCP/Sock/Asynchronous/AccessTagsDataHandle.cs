@@ -49,13 +49,13 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                 else
                 {
                     // "-4" is the tag-data value an event handler gets on failure.
-                    readerTags = "-4";
+                    readerTags = ErrorNum.SEND_FAILE;
                     sendMsg = readerid + "," + data[offset + 1].ToString("X") + ",-1";
                 }
             }
             catch (Exception)
             {
-                readerTags = "-4";
+                readerTags = ErrorNum.SEND_FAILE;
                 sendMsg = readerid + "," + data[offset + 1].ToString("X") + ",-2";
             }
 
@@ -122,18 +122,18 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                 {
                     sendMsg = readerid + "," + data[offset + 1].ToString("X") + ",1," + data[offset + 4].ToString();
                     // "0" marks a successful lock for event handlers.
-                    readerTags = "0";
+                    readerTags = ErrorNum.SEND_OK;
                 }
                 else
                 {
                     sendMsg = readerid + "," + data[offset + 1].ToString("X") + ",-1";
-                    readerTags = "-4";
+                    readerTags = ErrorNum.SEND_FAILE;
                 }
             }
             catch
             {
                 sendMsg = readerid + "," + data[offset + 1].ToString("X") + ",-2";
-                readerTags = "-4";
+                readerTags = ErrorNum.SEND_FAILE;
             }
 
             if (!reader.Is_ReadAndWrite_Tags_ReturnValue)

@@ -99,11 +99,11 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         }
         public void WriteSuccess(object sender, EventArgs e)
         {
-            writeresult = "0";
+            writeresult = ErrorNum.SEND_OK;
         }
         public void WriteFail(object sender, EventArgs e)
         {
-            writeresult = "-4";
+            writeresult = ErrorNum.SEND_FAILE;
         }
         public void GetReadTagsData(object sender, Command.ReadTagsEventArgs e) 
         { 
@@ -575,7 +575,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     if (state.state != "NG")
                     {
                         msg = StartMultiEPC(state);
-                        if (msg == "-4")
+                        if (msg == ErrorNum.SEND_FAILE)
                         {
                             break;
                         }
@@ -598,9 +598,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 结束盘点电子标签-所有连接用的此指令
@@ -615,7 +615,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                 if (state.state != "NG")
                 {
                     msg = StopMultiEPC(state);
-                    if (msg == "-4")
+                    if (msg == ErrorNum.SEND_FAILE)
                     {
                         break;
                     }
@@ -635,9 +635,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         public string StartMultiPwdEPC(byte[] pwd)
         {
@@ -649,7 +649,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     if (state.state != "NG")
                     {
                         msg = StartMultiPwdEPC(state, pwd);
-                        if (msg == "-4")
+                        if (msg == ErrorNum.SEND_FAILE)
                         {
                             break;
                         }
@@ -666,9 +666,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         public string StartMultiTagsUser(byte[] pwd, byte StartAddr, byte len)
         {
@@ -680,7 +680,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     if (state.state != "NG")
                     {
                         msg = StartMultiTagsUser(state, pwd, StartAddr, len);
-                        if (msg == "-4")
+                        if (msg == ErrorNum.SEND_FAILE)
                         {
                             break;
                         }
@@ -698,9 +698,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
 
         }
         public string StartMultiTagsUser(byte[] pwd, int StartAddr, int len)
@@ -713,7 +713,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     if (state.state != "NG")
                     {
                         msg = StartMultiTagsUser(state, pwd, StartAddr, len);
-                        if (msg == "-4")
+                        if (msg == ErrorNum.SEND_FAILE)
                         {
                             break;
                         }
@@ -731,9 +731,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         //直接发送指令
@@ -741,9 +741,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         {
             if (!Send(state, command))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         public string ReadBatchTag(AsyncSocketState state)
@@ -940,9 +940,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 设置读写器天线的功率;ND552 invalid and will be no respond
@@ -961,9 +961,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 设置读写器天线的功率;ND554 invalid and will be no respond
@@ -984,9 +984,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -1016,9 +1016,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -1064,9 +1064,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -1083,9 +1083,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 设置系统信息,喷码
@@ -1110,9 +1110,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 强制开启载波
@@ -1127,9 +1127,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 强制关闭载波
@@ -1144,9 +1144,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 复位系统
@@ -1161,9 +1161,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         //过滤标签
         public string FliterData(AsyncSocketState state, byte num, byte[] fliterdata)
@@ -1177,9 +1177,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 设置 rssi 门限
@@ -1195,9 +1195,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 查询 rssi 门限
@@ -1212,9 +1212,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 查询系统信息
@@ -1229,9 +1229,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 读取最近的五位固件版本
@@ -1246,9 +1246,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 设置TagFocus
@@ -1263,9 +1263,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         //频点配置
         public string SetFRequencyPoint(AsyncSocketState state, byte num, string[] points)
@@ -1303,9 +1303,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         //Gen2协议参数配置
         public string SetGen2(AsyncSocketState state, byte Qtype, byte startQ, byte MinQ, byte MaxQ, byte select, byte session, byte tartget)
@@ -1333,9 +1333,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 设置SHF频众工作天线;ND550 invalide and no will respond
@@ -1350,9 +1350,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         public string SetWorkAnt(byte ant)
         {
@@ -1367,7 +1367,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     }
                 }
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 设置SHF频众工作天线;ND552 invalide and no respond
@@ -1382,9 +1382,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         //射频链路配置
         public string SetRFLink(AsyncSocketState state, byte link, byte DDSave)
@@ -1396,9 +1396,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         //通道功率检测
         public string GetEAT(AsyncSocketState state)
@@ -1408,9 +1408,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         public string SetEAT(AsyncSocketState state, byte eatID, byte SaveMark)
         {
@@ -1419,9 +1419,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 设置SHF天线工作状态(开/关)
@@ -1437,9 +1437,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 设置频段
@@ -1456,9 +1456,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -1515,7 +1515,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                 foreach (AsyncSocketState state in devinfo._clients)
                 {
                     msg = SingleEPC(state);
-                    if (msg == "-4")
+                    if (msg == ErrorNum.SEND_FAILE)
                     {
                         break;
                     }
@@ -1534,9 +1534,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         //读写卡需要的其他方法
@@ -1638,9 +1638,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         public string ReadTags_ReturnValue(AsyncSocketState state,string str_pwd, byte fliter, string fliterdata, byte bank, ushort startAdd, ushort datalen)
         {
@@ -1703,7 +1703,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     Thread.Sleep(5);
                     // A "-4" result gets one extra 100 ms pause before the loop ends and the value
                     // is returned.
-                    if (readresult == "-4")
+                    if (readresult == ErrorNum.SEND_FAILE)
                     {
                         Thread.Sleep(100);
                     }
@@ -1803,7 +1803,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                 while (writeresult == "")
                 {
                     Thread.Sleep(5);
-                    if (writeresult == "-4")
+                    if (writeresult == ErrorNum.SEND_FAILE)
                     {
                         Thread.Sleep(100);
                     }
@@ -1910,9 +1910,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] Buffer = this.cmd.PackSelector(state, buffer, cmd);
             if (!Send(state, Buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         public void ReadTagsAll(string str_pwd, byte fliter, string fliterdata, byte bank, ushort startAdd, ushort datalen)
         {
@@ -1981,7 +1981,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                 while (lockresult == "")
                 {
                     Thread.Sleep(5);
-                    if (lockresult == "-4")
+                    if (lockresult == ErrorNum.SEND_FAILE)
                     {
                         Thread.Sleep(100);
                     }
@@ -2037,9 +2037,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] Buffer = this.cmd.PackSelector(state, buffer, cmd);
             if (!Send(state, Buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// TAG KILL
@@ -2081,9 +2081,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] Buffer = this.cmd.PackSelector(state, buffer, cmd);
             if (!Send(state, Buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -2110,9 +2110,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 设置四天线的工作时间;ND552 invalid and no respond
@@ -2143,9 +2143,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }        
         /// <summary>
         /// 设置四天线的工作时间
@@ -2169,7 +2169,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     }
                 }
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 设置8天线的工作时间;ND554 invalid and no respond
@@ -2212,9 +2212,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 设置16天线的工作时间;ND5516 invalid and no respond
@@ -2287,9 +2287,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 获取硬件版本
@@ -2304,9 +2304,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// get firm version
@@ -2320,9 +2320,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 获取射频链路
@@ -2336,9 +2336,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
 
         }
         /// <summary>
@@ -2356,9 +2356,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -2377,9 +2377,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 单通道天线设置
@@ -2396,9 +2396,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 单通道天线获取
@@ -2412,9 +2412,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 多通道天线设置
@@ -2430,9 +2430,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -2447,9 +2447,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 恢复出厂设置
@@ -2464,9 +2464,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         #region 11.7
         /// <summary>
@@ -2481,9 +2481,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 设置通信参数
@@ -2530,9 +2530,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 设置4G参数
@@ -2573,11 +2573,11 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                 byte[] buffer = this.cmd.PackSelector(state, data, cmd);
                 if (!Send(state, buffer))
                 {
-                    return "-4";
+                    return ErrorNum.SEND_FAILE;
                 }
             }
-            catch { return "-4"; }
-            return "0";
+            catch { return ErrorNum.SEND_FAILE; }
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 设置WIFI参数
@@ -2626,11 +2626,11 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                 byte[] buffer = this.cmd.PackSelector(state, data, cmd);
                 if (!Send(state, buffer))
                 {
-                    return "-4";
+                    return ErrorNum.SEND_FAILE;
                 }
             }
-            catch { return "-4"; }
-            return "0";
+            catch { return ErrorNum.SEND_FAILE; }
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 获取4G模块配置信息
@@ -2644,9 +2644,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 获取WIFI参数
@@ -2660,9 +2660,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         #endregion
         /// <summary>
@@ -2677,9 +2677,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 设置协议类型
@@ -2703,9 +2703,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         public string GetFrequencyPoints(AsyncSocketState state)
@@ -2715,9 +2715,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         public string GetWorkAnt(AsyncSocketState state)
@@ -2727,9 +2727,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         public string GetFrequencyArea(AsyncSocketState state)
@@ -2739,9 +2739,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         public string GetGpio(AsyncSocketState state, byte gpio)
@@ -2751,9 +2751,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 读取Gen2参数
@@ -2767,9 +2767,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 射频链路查询
@@ -2783,9 +2783,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         public string GetWorkTime(AsyncSocketState state)
         {
@@ -2794,9 +2794,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         public string GetFastID(AsyncSocketState state)
@@ -2806,9 +2806,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         public string GetCarrier(AsyncSocketState state)
@@ -2818,9 +2818,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 设置FastID功能
@@ -2834,9 +2834,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 设置 Carrie
@@ -2850,9 +2850,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         #region KEEPALIVE
         /// <summary>
@@ -2867,9 +2867,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 获取MQTT用户
@@ -2883,9 +2883,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 获取MQTT服务器主题
@@ -2899,9 +2899,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 设置MAC与设备的关联
@@ -2928,9 +2928,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         #endregion
 
@@ -2954,9 +2954,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 获取电压值
@@ -3020,9 +3020,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data2, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         public string SetDataMode(AsyncSocketState state,
             byte datamode,
@@ -3062,9 +3062,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         #region 兼容数据采集模块的透传
         public string SetDataMode(AsyncSocketState state, byte Mark, int KeyNum, byte[] KEY)
@@ -3085,9 +3085,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
 
@@ -3117,9 +3117,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 设置MQTT设备的主题
@@ -3138,9 +3138,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         public void Register(AsyncSocketState state)
         {
@@ -3193,7 +3193,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                 foreach (AsyncSocketState state in devinfo._clients)
                 {
                     result = SetWorkMode(state, delay, weigand_en, weigand, mode_opt, trigger, single_loop, read_buzzer, write_buzzer, heartbeat_en, send_duty, time, fliter_type, fliter_time, check, checkdata1, checkdata2, alarmmode, count, alerttime);
-                    if (result == "-4")
+                    if (result == ErrorNum.SEND_FAILE)
                     {
                         break;
                     }
@@ -3214,9 +3214,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 获取工作模式
@@ -3230,9 +3230,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 获取TagFocus
@@ -3246,9 +3246,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 读取QT
@@ -3270,9 +3270,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 设置QT
@@ -3316,9 +3316,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 读取EPC号
@@ -3333,9 +3333,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 设置EPC号
@@ -3354,9 +3354,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         #endregion
         public string AntCheck(AsyncSocketState state, byte Ant_State)
@@ -3368,9 +3368,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         public string ReadTagTemp(AsyncSocketState state, byte State)
         {
@@ -3381,9 +3381,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         public string SetReadTagMode(AsyncSocketState state, byte mode)
         {
@@ -3392,9 +3392,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         public string SetReadTagModes(AsyncSocketState state, byte mode)
         {
@@ -3403,9 +3403,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         public string GetModuleVersion_9200(AsyncSocketState state)
@@ -3423,9 +3423,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             buffer[6] = 0x0A;
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         public string SetModuleVersion_9200(AsyncSocketState state, byte Data5, byte Data6, byte Data7, byte Data8)
@@ -3451,9 +3451,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             buffer[14] = 0x0A;
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
 
@@ -3465,9 +3465,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         public string SetGPIOData(AsyncSocketState state,string gpio,  byte baud1, byte baud4, byte baud5,byte hearttime)
@@ -3496,9 +3496,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         public string Send_ThroughData(AsyncSocketState state, byte port,byte[] throughdata)
@@ -3512,9 +3512,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         public string Send_ThroughData(AsyncSocketState state, byte port,
@@ -3540,9 +3540,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 重启设备
@@ -3566,9 +3566,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         public string ReadNetName(AsyncSocketState state)
@@ -3578,9 +3578,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         public string WriteNetName(AsyncSocketState state, byte[] NetName)
@@ -3595,9 +3595,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         public string CloseNetName(AsyncSocketState state)
@@ -3607,9 +3607,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 启动四通道多次盘点指令
@@ -3625,9 +3625,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         public string SetSpliterAntMuiltEPCMode(AsyncSocketState state, byte Ant, byte SpliterNum)
@@ -3637,9 +3637,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         public string GetSpliterMode(AsyncSocketState state)
@@ -3649,9 +3649,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         public string SetSpliterMode(AsyncSocketState state, byte mode)
@@ -3661,9 +3661,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -3679,9 +3679,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -3708,9 +3708,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 0x35
@@ -3725,9 +3725,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         public string SetSpliterPower(AsyncSocketState state, byte[] power)
         {
@@ -3743,9 +3743,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
 
         }
 
@@ -3761,9 +3761,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 关闭LTU感应式标签百叶窗盘点指令,功能号0x02;
@@ -3777,9 +3777,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -3794,9 +3794,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 关闭resistive感应式标签百叶窗盘点指令,功能号0x20;
@@ -3810,9 +3810,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -3827,9 +3827,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 关闭NMV2D感应式标签百叶窗盘点指令,功能号0x30;
@@ -3843,9 +3843,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -3861,9 +3861,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -3878,9 +3878,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         public string SetFarsense(AsyncSocketState state, int starttime, int endtime)
@@ -3895,9 +3895,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 归属地编码设置
@@ -3921,9 +3921,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -3939,9 +3939,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 握手
@@ -3956,9 +3956,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 设置波特率
@@ -3972,9 +3972,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 设置波特率
@@ -3988,9 +3988,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 定时盘点控制功能
@@ -4004,9 +4004,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         public string SetTimingMode(AsyncSocketState state, int WorkTime, int StopTime)
         {
@@ -4023,9 +4023,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 设置带gpio输出定时器
@@ -4054,9 +4054,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 读取本阅读器的身份ID
@@ -4070,9 +4070,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -4091,9 +4091,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -4108,9 +4108,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 配置读写器操作标签的超时时间
@@ -4124,9 +4124,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         public string SetReadWriteTimeOut(AsyncSocketState state, int readOutTime, int writeOutTime)
@@ -4139,9 +4139,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -4156,9 +4156,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         public string Set9200RssiConfig(AsyncSocketState state, byte RssiState)
@@ -4168,9 +4168,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -4185,9 +4185,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -4206,9 +4206,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         public string AssignAntReadTags(AsyncSocketState state, byte antid, string str_pwd, byte fliter, string fliterdata, byte bank, ushort startAdd, ushort datalen)
@@ -4269,9 +4269,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         public string AssignAntWriteTags(AsyncSocketState state,byte antid ,string str_pwd, byte fliter, string fliterdata, byte bank, ushort startAdd, ushort datalen, string data)
@@ -4348,9 +4348,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] Buffer = this.cmd.PackSelector(state, buffer, cmd);
             if (!Send(state, Buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -4366,9 +4366,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 设置站点参数
@@ -4392,9 +4392,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 获取设备感应状态
@@ -4409,9 +4409,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 幕墙盘存时间设置
@@ -4429,9 +4429,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 获取垃圾桶EPC以及时间
@@ -4448,9 +4448,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 设置垃圾桶485地址
@@ -4468,9 +4468,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 获取垃圾桶485地址和时间
@@ -4486,9 +4486,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 设置垃圾桶时间
@@ -4506,9 +4506,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -4525,9 +4525,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 0x50 EPCC1G2指定射频前端多次盘点参数配置指令
@@ -4554,9 +4554,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
 
@@ -4574,9 +4574,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -4651,9 +4651,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] Buffer = this.cmd.PackSelector(state, buffer, 0x59);
             if (!Send(state, Buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -4667,9 +4667,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] Buffer = this.cmd.PackSelector(state, data, 0x59);
             if (!Send(state, Buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         public string SendTonke2CheckResult(AsyncSocketState state, byte status)
         {
@@ -4677,9 +4677,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] Buffer = this.cmd.PackSelector(state, data, 0x59);
             if (!Send(state, Buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         internal void HeartBeatEnable(AsyncSocketState clientstate)
@@ -4719,9 +4719,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         #region 道闸命令
         /// <summary>
@@ -4802,9 +4802,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, datainformat0, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 检查黑白名单中的数据
@@ -4833,9 +4833,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, datainformat0, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 记录瞬态指纹
@@ -4877,9 +4877,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, datainformat0, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 读取指纹库版本信息
@@ -4913,9 +4913,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             LastCmdByte = FinTypes.FVersion;
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -4943,9 +4943,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, datainformat0, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 读取/删除指定用户
@@ -4974,9 +4974,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, datainformat0, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -5006,9 +5006,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, datainformat0, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 清除所有用户
@@ -5040,9 +5040,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, datainformat0, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 删除瞬态指纹
@@ -5081,9 +5081,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, datainformat0, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 删除所有的瞬态指纹
@@ -5111,9 +5111,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, datainformat0, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -5139,7 +5139,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, datainformat0, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
             else
             {
@@ -5158,11 +5158,11 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                 buffer = this.cmd.PackSelector(state, datainformat0, cmd);
                 if (!Send(state, buffer))
                 {
-                    return "-4";
+                    return ErrorNum.SEND_FAILE;
                 }
                 else
                 {
-                    return "0";
+                    return ErrorNum.SEND_OK;
                 }
             }
         }
@@ -5197,9 +5197,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, datainformat0, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -5257,9 +5257,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, datainformat0, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -5291,9 +5291,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             LastCmdByte = FinTypes.SerialNumber;
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 读取模块的ID
@@ -5324,9 +5324,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             LastCmdByte = FinTypes.ModuleID;
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 读取瞬态指纹的数量
@@ -5356,9 +5356,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             LastCmdByte = FinTypes.FinNumber;
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 读取白名单用户数量
@@ -5389,9 +5389,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             LastCmdByte = FinTypes.UserNumber;
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -5423,9 +5423,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             LastCmdByte = FinTypes.CreateDay;
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 读取模块的工作模式
@@ -5456,9 +5456,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             LastCmdByte = FinTypes.WorkMode;
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -5527,7 +5527,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             Array.Copy(FrameContent, 0, datainformat0, 2, FrameContent.Length);
             buffer = this.cmd.PackSelector(state, datainformat0, cmd);
             Send(state, buffer);
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -5619,7 +5619,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     Send(state, buffer);
                 }
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
 
@@ -5644,7 +5644,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             Send(state, buffer);
             Thread.Sleep(50);
 
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -5867,7 +5867,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             {
                 q++;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
 
         /// <summary>
@@ -5960,9 +5960,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, datainformat0, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 密钥验证
@@ -5995,9 +5995,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, datainformat0, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 读取指定区域数据
@@ -6021,9 +6021,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, datainformat0, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 写入指定区域数据
@@ -6054,9 +6054,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, datainformat0, cmd);
             if (!Send(state, buffer))
             {
-                return "-4";
+                return ErrorNum.SEND_FAILE;
             }
-            return "0";
+            return ErrorNum.SEND_OK;
         }
         /// <summary>
         /// 数组异或
