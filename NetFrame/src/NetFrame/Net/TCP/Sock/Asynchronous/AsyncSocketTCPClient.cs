@@ -195,7 +195,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                         Thread.Sleep(10); //1--10
                     }
                 }
-                catch (System.Net.Sockets.SocketException em)
+                catch (System.Net.Sockets.SocketException)
                 {
                     // Any failure, including the one caused by closing the socket, ends the loop
                     // through DisConnectToServer.
@@ -218,7 +218,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                 // A failed send is not reported to the caller. It only tears the connection down.
                 socketWatch.Send(data);
             }
-            catch (System.Net.Sockets.SocketException em)
+            catch (System.Net.Sockets.SocketException)
             {
                 DisConnectToServer();
             }

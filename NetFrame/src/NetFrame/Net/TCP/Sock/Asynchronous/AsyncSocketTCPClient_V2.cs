@@ -46,7 +46,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                 // through OnStateInfo.
                 TrueOrFalse = true;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 TrueOrFalse = false;
             }
@@ -108,7 +108,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                 }
                 DisConnect = true;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 DisConnect = false;
             }

@@ -280,7 +280,6 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                             {
                                 byte[] Data = new byte[state.WriteIndex];
                                 Array.Copy(state.RecvTypeData, 0, Data, 0, Data.Length);
-                                int sdad = i + (RecvByteAt(i + 2) + 3 + 3);
                                 string ss = "判断3,判断数据:" + byteToHexStr(NewSourceData) + "/判断索引:" + i.ToString() + (RecvByteAt(i + 2) + 3 + 3).ToString() + "/判断字节:" + byteToHexStr(RecvByteAt(i + (RecvByteAt(i + 2) + 3 + 3))) + "/判断为BB索引:" + i.ToString();
                                 cmd.TestServer(ss);
                                 state.ComRecvBuffer = Data;
@@ -300,15 +299,10 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         /// </summary>
         public void RecvDataHandle()
         {
-            byte[] NewSourceData = new byte[state.WriteIndex];  //需要原数据,因为BB不是有序的,有奇偶检测错误
-            Array.Copy(state.RecvTypeData, 0, NewSourceData, 0, NewSourceData.Length);
-
-            bool IshaveBB = false;
             for (int i = 0; i < state.WriteIndex; i++)  //确定是否是模块的启示位置
             {
                 if (state.RecvTypeData[i] == 0xbb)  //扫描判断《AAXXCCBB》《AAXXCCBB》 寻找标识
                 {
-                    IshaveBB = true;
                     if (RecvByteAt(i + (RecvByteAt(i + 2) + 3 + 1)) == 0x0d && RecvByteAt(i + (RecvByteAt(i + 2) + 3 + 2)) == 0x0a)  //全包前连接
                     {
                     }
@@ -349,7 +343,6 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         public static string byteToHexStr(byte bytes)
         {
             string returnStr = "";
-            bool Is0XFF = true;
             returnStr += bytes.ToString("X2");
             return returnStr;
         }

@@ -170,7 +170,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 				int index = Array.IndexOf(NFC_Data, CheckHead);//找数据头索引
 				if (index != -1 && index + 2 < NFC_Data.Length)
 				{
-					int num = (int)(NFC_Data[index + 2]);
+					int num = NFC_Data[index + 2];
 					if (NFC_Data.Length - index >= (5 + num))
 					{
 
@@ -429,7 +429,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 				{
 					byte[] tempdata = new byte[28];
 					Array.Copy(userdata, j * 28, tempdata, 0, tempdata.Length);
-					tempstr[j] = "," + ((int)tempdata[0]) + "," + Conversion.byteToHexStr(tempdata).Replace("-", "");
+					tempstr[j] = "," + tempdata[0] + "," + Conversion.byteToHexStr(tempdata).Replace("-", "");
 					ReplyData += tempstr[j];
 				}
 				UserDataLen = 0;
@@ -467,7 +467,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 						byte[] tempByte = new byte[TempDataLen + data.Length];
 						Array.Copy(TempData, 0, tempByte, 0, TempDataLen);
 						Array.Copy(data, 0, tempByte, TempDataLen, data.Length);
-						TotalSubcontract = ((int)tempByte[15] & 0xFF);
+						TotalSubcontract = tempByte[15];
 						TempDataTotalLen = BitConverter.ToInt32(new byte[] { tempByte[2], tempByte[3], 0x00, 0x00 }, 0) + 13 + 4 * TotalSubcontract + 13 * TotalSubcontract;
 						TempData = new byte[TempDataTotalLen];
 					
@@ -504,9 +504,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 						_TempData[11] = GetCheckSum(_TempData);
 						_TempData[12] = FinTypes.FinEnd;
 						
-						byte[] fingerTemp = new byte[15]; fingerTemp[0] = (byte)1; fingerTemp[1] = (byte)0;
+						byte[] fingerTemp = new byte[15]; fingerTemp[0] = 1; fingerTemp[1] = 0;
 						Array.Copy(_TempData, 0, fingerTemp, 2, 13);
-						byte[] _T1 = cmd.PackSelector(clientstate, fingerTemp, (byte)0x55);
+						byte[] _T1 = cmd.PackSelector(clientstate, fingerTemp, 0x55);
 						reader.Send(clientstate, _T1);//数据打包函数和发送数据函数要放在同一线程中
 
 						string _stemp = Conversion.byteToHexStr(TempData);
@@ -552,7 +552,6 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 					int count = (TempData.Length - 13 - 4 * TotalSubcontract - 13 * TotalSubcontract) / 1670;
 					string[] tempstr = new string[count];
 					ReplyData = ReplyData + "," + count.ToString();
-					int temp = 0;
 					for (int i = 0; i < count; i++)
 					{
 						byte[] _tempByte = new byte[1670];
@@ -1288,15 +1287,11 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 		public byte GetCheckSum(byte[] data)
 		{
 			byte ACL = 0;
-			int iParity = 0;
 
 			for (int index = 0; index < (data.Length - 2); index++)
 			{
-				ACL += (byte)data[index];
+				ACL += data[index];
 			}
-
-			iParity = ACL & 0xff;
-			ACL = (byte)iParity;
 
 			return ACL;
 		}

@@ -1242,7 +1242,6 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                 string air = "";
                 string uhfmac = "";
                 string NFC = "";
-                string uhftemp = "";
                 if (((clientstate.dev !="") && (data.Length >= 42)) || ((clientstate.dev == "" || clientstate.dev == null) && (data.Length >= 38)))
                 {
                      ch = (data[offset + 23] & 0xFF).ToString();

@@ -248,7 +248,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     a = tcpClient_V2.ConnectToServer(ServerIp, ServerPort, isReconnection);
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 // Exceptions from the scan or from the connect attempt both become false.
                 a = false;
@@ -300,7 +300,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                 devinfo.Update();
                 a = true;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 a = false;
             }
@@ -362,7 +362,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
 
             }
@@ -407,7 +407,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                 }
 
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 flag = false;
             }
@@ -4788,8 +4788,6 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             {
                 FrameContent[41] += FrameContent[i];//累加校验
             }
-            int VerifyCode = FrameContent[41] & 0xFF;//保留低位字节
-            FrameContent[41] = (byte)VerifyCode;
             FrameContent[42] = 0x01;
             FrameContent[43] = 0x00;
             FrameContent[44] = 0x00;//数据输出到0 RS485输出
@@ -5677,7 +5675,6 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             byte[] buffer = this.cmd.PackSelector(state, datainformat0, cmd);
             Send(state, buffer);
             Thread.Sleep(50);
-            string result;
             // A single template goes out as one fixed 1674-byte block: 1670 bytes of user data
             // plus a 4-byte sum. userdata must hold at least 1670 bytes, and bytes beyond that are
             // not sent.
@@ -5698,8 +5695,6 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                 {
                     tempdata[11] += tempdata[i];
                 }
-                int check = tempdata[11] & 0xFF;
-                tempdata[11] = (byte)check;
                 tempdata[12] = FinTypes.FinEnd;
                 // Copies exactly 1670 bytes; userdata shorter than that throws.
                 Array.Copy(userdata, 0, tempdata, 13, 1674 - 4);
@@ -5777,8 +5772,6 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                         {
                             tempdata[11] += tempdata[l];
                         }
-                        int check = tempdata[11] & 0xFF;
-                        tempdata[11] = (byte)check;
                         tempdata[12] = FinTypes.FinEnd;
                         // Each full part copies 3340 bytes starting at i × 3340.
                         Array.Copy(userdata, i * 3340, tempdata, 13, 3340);
@@ -5809,8 +5802,6 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                         {
                             tempdata[11] += tempdata[l];
                         }
-                        int check = tempdata[11] & 0xFF;//保留低位字节
-                        tempdata[11] = (byte)check;
                         tempdata[12] = FinTypes.FinEnd;
                         // The last part copies only ll bytes.
                         Array.Copy(userdata, i * 3340, tempdata, 13, ll);
@@ -5861,7 +5852,6 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                 }
                 UploadTempDataSendIndex++;
             }
-            result = "";
             int q = 0;
             while (q < list_UploadTempData.Count)
             {

@@ -338,7 +338,6 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         public static string byteToHexStr(byte bytes)
         {
             string returnStr = "";
-            bool Is0XFF = true;
             returnStr += bytes.ToString("X2");
             return returnStr;
         }

@@ -35,7 +35,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             {
                 // A first byte of 0x05 means the five bytes are printed as ten hex digits with no
                 // separators.
-                Array.Copy(data, 5 + offset, tag_id, 1, (ushort)4);
+                Array.Copy(data, 5 + offset, tag_id, 1, 4);
                 tag_string = this.FormatString2(tag_id, 0, 5);
             }
             else
