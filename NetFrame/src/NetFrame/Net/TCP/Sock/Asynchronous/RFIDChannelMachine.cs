@@ -10,8 +10,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
     public class RFIDChannelMachine
     {
         /// <summary>
-        /// These values match the LastCmd numbers set by the command methods and the literal case
-        /// labels in ChannelMachine_Respond; change all three together.
+        /// The command methods store these in LastCmd, and ChannelMachine_Respond switches on them.
         /// </summary>
         public const int Version = 1;
         public const int WorkState = 2;
@@ -85,9 +84,9 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             {
                 SerialPort serialPort = (SerialPort)sender;
                 int bytesToRead = serialPort.BytesToRead;
-                byte[] array = new byte[bytesToRead];
-                serialPort.Read(array, 0, bytesToRead);
-                this.ChannelMachine_Respond(array);
+                byte[] chunk = new byte[bytesToRead];
+                serialPort.Read(chunk, 0, bytesToRead);
+                this.ChannelMachine_Respond(chunk);
             }
             catch
             {
@@ -128,7 +127,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         /// </summary>
         public void GetVersion()
         {
-            this.LastCmd = 1;
+            this.LastCmd = Version;
             byte[] data = new byte[]
             {
                 118,
@@ -145,7 +144,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         }
         public void GetWorkState()
         {
-            this.LastCmd = 2;
+            this.LastCmd = WorkState;
             byte[] data = new byte[]
             {
                 100,
@@ -160,7 +159,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         }
         public void DoorUp()
         {
-            this.LastCmd = 3;
+            this.LastCmd = Door_Up;
             byte[] data = new byte[]
             {
                 100,
@@ -175,7 +174,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         }
         public void DoorDown()
         {
-            this.LastCmd = 4;
+            this.LastCmd = Door_Down;
             byte[] data = new byte[]
             {
                 100,
@@ -190,7 +189,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         }
         public void DoorStop()
         {
-            this.LastCmd = 5;
+            this.LastCmd = Door_Stop;
             byte[] data = new byte[]
             {
                 100,
@@ -205,7 +204,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         }
         public void BeltForward()
         {
-            this.LastCmd = 6;
+            this.LastCmd = Beltf;
             byte[] data = new byte[]
             {
                 98,
@@ -220,7 +219,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         }
         public void BeltReverse()
         {
-            this.LastCmd = 7;
+            this.LastCmd = Beltb;
             byte[] data = new byte[]
             {
                 98,
@@ -235,7 +234,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         }
         public void BeltStop()
         {
-            this.LastCmd = 8;
+            this.LastCmd = Belts;
             byte[] data = new byte[]
             {
                 98,
@@ -250,7 +249,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         }
         public void ResetDev()
         {
-            this.LastCmd = 9;
+            this.LastCmd = Reset;
             byte[] data = new byte[]
             {
                 114,
@@ -280,31 +279,31 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             this.RecvBuffer.Clear();
             switch (this.LastCmd)
             {
-                case 1:
+                case Version:
                     this.VersionRespond(data);
                     break;
-                case 2:
+                case WorkState:
                     this.WorkStateRespond(data);
                     break;
-                case 3:
+                case Door_Up:
                     this.DoorUpRespond(data);
                     break;
-                case 4:
+                case Door_Down:
                     this.DoorDownRespond(data);
                     break;
-                case 5:
+                case Door_Stop:
                     this.DoorStopRespond(data);
                     break;
-                case 6:
+                case Beltf:
                     this.BeltfRespond(data);
                     break;
-                case 7:
+                case Beltb:
                     this.BeltbRespond(data);
                     break;
-                case 8:
+                case Belts:
                     this.BeltsRespond(data);
                     break;
-                case 9:
+                case Reset:
                     this.ResetRespond(data);
                     break;
             }
@@ -316,18 +315,18 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         /// </summary>
         public void VersionRespond(byte[] data)
         {
-            string text = "";
+            string respond = "";
             try
             {
-                byte[] array = new byte[data.Length - 2];
-                System.Array.Copy(data, 0, array, 0, array.Length);
-                string @string = System.Text.Encoding.Default.GetString(array);
-                text = "Version," + @string;
+                byte[] versionBytes = new byte[data.Length - 2];
+                System.Array.Copy(data, 0, versionBytes, 0, versionBytes.Length);
+                string version = System.Text.Encoding.Default.GetString(versionBytes);
+                respond = "Version," + version;
             }
             catch
             {
             }
-            RFIDChannelMachine.ShowChannelMachineEventArgs e = new RFIDChannelMachine.ShowChannelMachineEventArgs(text);
+            RFIDChannelMachine.ShowChannelMachineEventArgs e = new RFIDChannelMachine.ShowChannelMachineEventArgs(respond);
             this.showChannelMachine(e);
         }
         /// <summary>
@@ -336,10 +335,10 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         /// </summary>
         public void WorkStateRespond(byte[] data)
         {
-            string text = "";
+            string respond = "";
             try
             {
-                byte[] array = new byte[]
+                byte[] reply1 = new byte[]
                 {
                     58,
                     100,
@@ -351,7 +350,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     13,
                     10
                 };
-                byte[] array2 = new byte[]
+                byte[] reply0 = new byte[]
                 {
                     58,
                     100,
@@ -364,20 +363,20 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     10
                 };
                 // "0" is the default and is changed to "1" only for the first reply.
-                string text2 = "0";
-                if (this.CompareArray(data, array))
+                string state = "0";
+                if (this.CompareArray(data, reply1))
                 {
-                    text2 = "1";
-                    text = "WorkState," + text2;
-                    RFIDChannelMachine.ShowChannelMachineEventArgs e = new RFIDChannelMachine.ShowChannelMachineEventArgs(text);
+                    state = "1";
+                    respond = "WorkState," + state;
+                    RFIDChannelMachine.ShowChannelMachineEventArgs e = new RFIDChannelMachine.ShowChannelMachineEventArgs(respond);
                     this.showChannelMachine(e);
                 }
                 else
                 {
-                    if (this.CompareArray(data, array2))
+                    if (this.CompareArray(data, reply0))
                     {
-                        text = "WorkState," + text2;
-                        RFIDChannelMachine.ShowChannelMachineEventArgs e2 = new RFIDChannelMachine.ShowChannelMachineEventArgs(text);
+                        respond = "WorkState," + state;
+                        RFIDChannelMachine.ShowChannelMachineEventArgs e2 = new RFIDChannelMachine.ShowChannelMachineEventArgs(respond);
                         this.showChannelMachine(e2);
                     }
                 }
@@ -387,15 +386,15 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             }
         }
         /// <summary>
-        /// Same two-reply rule as WorkStateRespond: the first array gives "DoorUp,1", the second
+        /// Same two-reply rule as WorkStateRespond: the first reply1 gives "DoorUp,1", the second
         /// "DoorUp,0", and anything else raises no event.
         /// </summary>
         public void DoorUpRespond(byte[] data)
         {
-            string text = "";
+            string respond = "";
             try
             {
-                byte[] array = new byte[]
+                byte[] reply1 = new byte[]
                 {
                     58,
                     100,
@@ -406,7 +405,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     13,
                     10
                 };
-                byte[] array2 = new byte[]
+                byte[] reply0 = new byte[]
                 {
                     58,
                     100,
@@ -418,20 +417,20 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     13,
                     10
                 };
-                string text2 = "0";
-                if (this.CompareArray(data, array))
+                string state = "0";
+                if (this.CompareArray(data, reply1))
                 {
-                    text2 = "1";
-                    text = "DoorUp," + text2;
-                    RFIDChannelMachine.ShowChannelMachineEventArgs e = new RFIDChannelMachine.ShowChannelMachineEventArgs(text);
+                    state = "1";
+                    respond = "DoorUp," + state;
+                    RFIDChannelMachine.ShowChannelMachineEventArgs e = new RFIDChannelMachine.ShowChannelMachineEventArgs(respond);
                     this.showChannelMachine(e);
                 }
                 else
                 {
-                    if (this.CompareArray(data, array2))
+                    if (this.CompareArray(data, reply0))
                     {
-                        text = "DoorUp," + text2;
-                        RFIDChannelMachine.ShowChannelMachineEventArgs e2 = new RFIDChannelMachine.ShowChannelMachineEventArgs(text);
+                        respond = "DoorUp," + state;
+                        RFIDChannelMachine.ShowChannelMachineEventArgs e2 = new RFIDChannelMachine.ShowChannelMachineEventArgs(respond);
                         this.showChannelMachine(e2);
                     }
                 }
@@ -445,10 +444,10 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         /// </summary>
         public void DoorDownRespond(byte[] data)
         {
-            string text = "";
+            string respond = "";
             try
             {
-                byte[] array = new byte[]
+                byte[] reply1 = new byte[]
                 {
                     58,
                     100,
@@ -459,7 +458,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     13,
                     10
                 };
-                byte[] array2 = new byte[]
+                byte[] reply0 = new byte[]
                 {
                     58,
                     100,
@@ -471,20 +470,20 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     13,
                     10
                 };
-                string text2 = "0";
-                if (this.CompareArray(data, array))
+                string state = "0";
+                if (this.CompareArray(data, reply1))
                 {
-                    text2 = "1";
-                    text = "DoorDown," + text2;
-                    RFIDChannelMachine.ShowChannelMachineEventArgs e = new RFIDChannelMachine.ShowChannelMachineEventArgs(text);
+                    state = "1";
+                    respond = "DoorDown," + state;
+                    RFIDChannelMachine.ShowChannelMachineEventArgs e = new RFIDChannelMachine.ShowChannelMachineEventArgs(respond);
                     this.showChannelMachine(e);
                 }
                 else
                 {
-                    if (this.CompareArray(data, array2))
+                    if (this.CompareArray(data, reply0))
                     {
-                        text = "DoorDown," + text2;
-                        RFIDChannelMachine.ShowChannelMachineEventArgs e2 = new RFIDChannelMachine.ShowChannelMachineEventArgs(text);
+                        respond = "DoorDown," + state;
+                        RFIDChannelMachine.ShowChannelMachineEventArgs e2 = new RFIDChannelMachine.ShowChannelMachineEventArgs(respond);
                         this.showChannelMachine(e2);
                     }
                 }
@@ -499,10 +498,10 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         /// </summary>
         public void DoorStopRespond(byte[] data)
         {
-            string text = "";
+            string respond = "";
             try
             {
-                byte[] array = new byte[]
+                byte[] reply1 = new byte[]
                 {
                     58,
                     100,
@@ -513,12 +512,12 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     13,
                     10
                 };
-                string text2 = "0";
-                if (this.CompareArray(data, array))
+                string state = "0";
+                if (this.CompareArray(data, reply1))
                 {
-                    text2 = "1";
-                    text = "DoorStop," + text2;
-                    RFIDChannelMachine.ShowChannelMachineEventArgs e = new RFIDChannelMachine.ShowChannelMachineEventArgs(text);
+                    state = "1";
+                    respond = "DoorStop," + state;
+                    RFIDChannelMachine.ShowChannelMachineEventArgs e = new RFIDChannelMachine.ShowChannelMachineEventArgs(respond);
                     this.showChannelMachine(e);
                 }
             }
@@ -528,10 +527,10 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         }
         public void BeltfRespond(byte[] data)
         {
-            string text = "";
+            string respond = "";
             try
             {
-                byte[] array = new byte[]
+                byte[] reply1 = new byte[]
                 {
                     58,
                     98,
@@ -542,12 +541,12 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     13,
                     10
                 };
-                string text2 = "0";
-                if (this.CompareArray(data, array))
+                string state = "0";
+                if (this.CompareArray(data, reply1))
                 {
-                    text2 = "1";
-                    text = "Beltf," + text2;
-                    RFIDChannelMachine.ShowChannelMachineEventArgs e = new RFIDChannelMachine.ShowChannelMachineEventArgs(text);
+                    state = "1";
+                    respond = "Beltf," + state;
+                    RFIDChannelMachine.ShowChannelMachineEventArgs e = new RFIDChannelMachine.ShowChannelMachineEventArgs(respond);
                     this.showChannelMachine(e);
                 }
             }
@@ -557,10 +556,10 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         }
         public void BeltbRespond(byte[] data)
         {
-            string text = "";
+            string respond = "";
             try
             {
-                byte[] array = new byte[]
+                byte[] reply1 = new byte[]
                 {
                     58,
                     98,
@@ -571,12 +570,12 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     13,
                     10
                 };
-                string text2 = "0";
-                if (this.CompareArray(data, array))
+                string state = "0";
+                if (this.CompareArray(data, reply1))
                 {
-                    text2 = "1";
-                    text = "Beltb," + text2;
-                    RFIDChannelMachine.ShowChannelMachineEventArgs e = new RFIDChannelMachine.ShowChannelMachineEventArgs(text);
+                    state = "1";
+                    respond = "Beltb," + state;
+                    RFIDChannelMachine.ShowChannelMachineEventArgs e = new RFIDChannelMachine.ShowChannelMachineEventArgs(respond);
                     this.showChannelMachine(e);
                 }
             }
@@ -586,10 +585,10 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         }
         public void BeltsRespond(byte[] data)
         {
-            string text = "";
+            string respond = "";
             try
             {
-                byte[] array = new byte[]
+                byte[] reply1 = new byte[]
                 {
                     58,
                     98,
@@ -600,12 +599,12 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     13,
                     10
                 };
-                string text2 = "0";
-                if (this.CompareArray(data, array))
+                string state = "0";
+                if (this.CompareArray(data, reply1))
                 {
-                    text2 = "1";
-                    text = "Belts," + text2;
-                    RFIDChannelMachine.ShowChannelMachineEventArgs e = new RFIDChannelMachine.ShowChannelMachineEventArgs(text);
+                    state = "1";
+                    respond = "Belts," + state;
+                    RFIDChannelMachine.ShowChannelMachineEventArgs e = new RFIDChannelMachine.ShowChannelMachineEventArgs(respond);
                     this.showChannelMachine(e);
                 }
             }
@@ -615,10 +614,10 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         }
         public void ResetRespond(byte[] data)
         {
-            string text = "";
+            string respond = "";
             try
             {
-                byte[] array = new byte[]
+                byte[] reply1 = new byte[]
                 {
                     58,
                     114,
@@ -632,12 +631,12 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     13,
                     10
                 };
-                string text2 = "0";
-                if (this.CompareArray(data, array))
+                string state = "0";
+                if (this.CompareArray(data, reply1))
                 {
-                    text2 = "1";
-                    text = "Reset," + text2;
-                    RFIDChannelMachine.ShowChannelMachineEventArgs e = new RFIDChannelMachine.ShowChannelMachineEventArgs(text);
+                    state = "1";
+                    respond = "Reset," + state;
+                    RFIDChannelMachine.ShowChannelMachineEventArgs e = new RFIDChannelMachine.ShowChannelMachineEventArgs(respond);
                     this.showChannelMachine(e);
                 }
             }
@@ -652,16 +651,16 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         /// </summary>
         public bool CompareArray(byte[] bt1, byte[] bt2)
         {
-            int num = bt1.Length;
-            int num2 = bt2.Length;
+            int len1 = bt1.Length;
+            int len2 = bt2.Length;
             bool result;
-            if (num != num2)
+            if (len1 != len2)
             {
                 result = false;
             }
             else
             {
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < len1; i++)
                 {
                     if (bt1[i] != bt2[i])
                     {
