@@ -250,8 +250,8 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                         {
                             byte[] Data = new byte[state.WriteIndex];
                             Array.Copy(state.RecvTypeData, 0, Data, 0, Data.Length);
-                            string ss = "判断1,判断数据:" + byteToHexStr(NewSourceData) + "/判断索引:" + i.ToString() + (RecvByteAt(i + 2) + 3 + 3).ToString() + "/判断字节:" + byteToHexStr(RecvByteAt(i + (RecvByteAt(i + 2) + 3 + 3))) + "/判断为BB索引:" + i.ToString();
-                            cmd.TestServer(ss);
+                            string detectMsg = "判断1,判断数据:" + byteToHexStr(NewSourceData) + "/判断索引:" + i.ToString() + (RecvByteAt(i + 2) + 3 + 3).ToString() + "/判断字节:" + byteToHexStr(RecvByteAt(i + (RecvByteAt(i + 2) + 3 + 3))) + "/判断为BB索引:" + i.ToString();
+                            cmd.TestServer(detectMsg);
                             // On a match, all accumulated data replaces the chunk, accumulation
                             // restarts, and dev_mode leaves -1 so later chunks skip detection.
                             state.ComRecvBuffer = Data;
@@ -264,8 +264,8 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                             // Two 0x7E bytes right after CR LF are taken as a machine.
                             byte[] Data = new byte[state.WriteIndex];
                             Array.Copy(state.RecvTypeData, 0, Data, 0, Data.Length);
-                            string ss = "判断2,判断数据:" + byteToHexStr(NewSourceData) + "/判断索引:" + i.ToString() + (RecvByteAt(i + 2) + 3 + 3).ToString() + "/判断字节:" + byteToHexStr(RecvByteAt(i + (RecvByteAt(i + 2) + 3 + 3))) + "/判断为BB索引:" + i.ToString();
-                            cmd.TestServer(ss);
+                            string detectMsg = "判断2,判断数据:" + byteToHexStr(NewSourceData) + "/判断索引:" + i.ToString() + (RecvByteAt(i + 2) + 3 + 3).ToString() + "/判断字节:" + byteToHexStr(RecvByteAt(i + (RecvByteAt(i + 2) + 3 + 3))) + "/判断为BB索引:" + i.ToString();
+                            cmd.TestServer(detectMsg);
                             state.ComRecvBuffer = Data;
                             state.WriteIndex = 0;//重置长度(模块是长度重置)
                             state.dev_mode = DevTypes.Machine;//通道机扩展
@@ -280,8 +280,8 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                             {
                                 byte[] Data = new byte[state.WriteIndex];
                                 Array.Copy(state.RecvTypeData, 0, Data, 0, Data.Length);
-                                string ss = "判断3,判断数据:" + byteToHexStr(NewSourceData) + "/判断索引:" + i.ToString() + (RecvByteAt(i + 2) + 3 + 3).ToString() + "/判断字节:" + byteToHexStr(RecvByteAt(i + (RecvByteAt(i + 2) + 3 + 3))) + "/判断为BB索引:" + i.ToString();
-                                cmd.TestServer(ss);
+                                string detectMsg = "判断3,判断数据:" + byteToHexStr(NewSourceData) + "/判断索引:" + i.ToString() + (RecvByteAt(i + 2) + 3 + 3).ToString() + "/判断字节:" + byteToHexStr(RecvByteAt(i + (RecvByteAt(i + 2) + 3 + 3))) + "/判断为BB索引:" + i.ToString();
+                                cmd.TestServer(detectMsg);
                                 state.ComRecvBuffer = Data;
                                 state.WriteIndex = 0;//重置长度(模块是长度重置)
                                 state.dev_mode = DevTypes.Module;

@@ -1014,26 +1014,26 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                 string OpRoSSpec = data[19].ToString("X2");
                 //BufferCount
                 string BufferCount = data[20].ToString();
-                string[] time = new string[int.Parse(BufferCount)];
+                string[] epcs = new string[int.Parse(BufferCount)];
 
-                int num2 = 21;
+                int index = 21;
                 for (int i = 0; i < int.Parse(BufferCount); i++)
                 {
                     //获取EPC码的长度
-                    int number1 = data[num2];
-                    num2++;
+                    int epcLen = data[index];
+                    index++;
                     //获取EPC码
-                    byte[] numberb = new byte[number1];
-                    Array.Copy(data, num2, numberb, 0, number1);
-                    num2 = num2 + number1;
-                    time[i] = Conversion.byteToHexStr(numberb);
+                    byte[] epc = new byte[epcLen];
+                    Array.Copy(data, index, epc, 0, epcLen);
+                    index = index + epcLen;
+                    epcs[i] = Conversion.byteToHexStr(epc);
                 }
 
                 retStr = dev + "," + data[offset + 1].ToString("X2") + "," + FIDHEX + "," + OpRoSSpec + "," + BufferCount;
 
-                for (int i = 0; i < time.Length; i++)
+                for (int i = 0; i < epcs.Length; i++)
                 {
-                    retStr = retStr + "," + time[i];
+                    retStr = retStr + "," + epcs[i];
                 }
             }
             catch

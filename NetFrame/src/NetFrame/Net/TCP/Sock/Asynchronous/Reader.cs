@@ -591,7 +591,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         /// <returns></returns>
         public string StartMultiEPC(AsyncSocketState state)
         {
-            byte cmd = Convert.ToByte((0x17));
+            byte cmd = 0x17;
             // Two zero bytes. The password variants append 4 password bytes, and the user-data
             // variants also add start and length.
             byte[] data = new byte[2];
@@ -630,7 +630,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         /// <returns></returns>
         public string StopMultiEPC(AsyncSocketState state)
         {
-            byte cmd = Convert.ToByte((0x18));
+            byte cmd = 0x18;
             byte[] data = new byte[0];
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))
@@ -660,7 +660,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         }
         public string StartMultiPwdEPC(AsyncSocketState state, byte[] pwd)
         {
-            byte cmd = Convert.ToByte((0x17));
+            byte cmd = 0x17;
             // pwd must have at least 4 bytes.
             byte[] data = new byte[] { 0, 0, pwd[0], pwd[1], pwd[2], pwd[3] };
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
@@ -691,7 +691,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         }
         public string StartMultiTagsUser(AsyncSocketState state, byte[] pwd, byte StartAddr, byte len)
         {
-            byte cmd = Convert.ToByte((0x17));
+            byte cmd = 0x17;
             // StartAddr goes as one byte here, for an 8-byte payload. Byte arguments select this
             // overload.
             byte[] data = new byte[] { 0, 0, pwd[0], pwd[1], pwd[2], pwd[3], StartAddr, len };
@@ -724,7 +724,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         }
         public string StartMultiTagsUser(AsyncSocketState state, byte[] pwd, int StartAddr, int len)
         {
-            byte cmd = Convert.ToByte((0x17));
+            byte cmd = 0x17;
             // StartAddr goes as two bytes big-endian here (0x0102 becomes 01 02), for a 9-byte
             // payload. int arguments select this overload.
             byte[] data = new byte[] { 0, 0, pwd[0], pwd[1], pwd[2], pwd[3], (byte)(StartAddr >> 8), (byte)StartAddr, (byte)len };
@@ -751,7 +751,6 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             // This fixed frame is built by hand, not by PackSelector. The checksum in byte 6 is
             // the sum of bytes 1 to 5: 0x51 + 0x03 + 0x07 = 0x5B. The send result is ignored and
             // an empty string is returned.
-            byte cmd = Convert.ToByte((0x51));
             byte[] buffer = new byte[9];
             buffer[0] = 0xbb;
             buffer[1] = 0x51;
@@ -776,42 +775,41 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             // PackSelector. Each entry is hex text that must decode to at most 12 bytes, because
             // each packet reserves 12 bytes per entry; a longer entry makes Array.Copy throw. Send
             // results are ignored and the method always returns an empty string.
-            byte cmd = Convert.ToByte((0x51));
             // Must run before the loop: besides returning the packet count, it sets Sum, which
             // sizes the last packet.
             int sum = GetSumPack(writedata.Length);
-            int Slpen = 0;
+            int entryCount = 0;
             int index = 0;
             for (int i = 0; i < sum; i++)
             {
                 // Only the last packet uses the remainder Sum. Every earlier packet carries
                 // SleepTime (20) entries.
                 if ((i + 1) == sum)
-                    Slpen = Convert.ToInt16(Sum);
+                    entryCount = Sum;
                 else
-                    Slpen = Convert.ToInt16(SleepTime);
+                    entryCount = SleepTime;
                 if (i + 1 < sum)
                 {
                     // A full packet reserves 12 × 20 = 240 bytes. Entries are packed back to back,
                     // so entries shorter than 12 bytes move the following ones forward and leave
-                    // zero bytes at the end of task.
-                    byte[] task = new byte[12 * Slpen];
-                    int num = 0;
+                    // zero bytes at the end of entries.
+                    byte[] entries = new byte[12 * entryCount];
+                    int offset = 0;
                     for (int j = index; j < index + SleepTime; j++)
                     {
-                        byte[] byte1 = strToToHexByte(writedata[j]);
-                        System.Array.Copy(byte1, 0, task, num, byte1.Length);
-                        num += byte1.Length;
+                        byte[] entry = strToToHexByte(writedata[j]);
+                        System.Array.Copy(entry, 0, entries, offset, entry.Length);
+                        offset += entry.Length;
                     }
                     index += SleepTime;
                     // Frame layout: 0xBB, 0x51, length, 0x05, 0x00, packet count, packet index,
                     // total entries, entry data, checksum, 0x0D, 0x0A. That is the data plus 11
                     // bytes. The length byte is the frame size minus 6, so a full packet of 251
                     // bytes carries 245.
-                    byte[] buffer = new byte[task.Length + 11];
+                    byte[] buffer = new byte[entries.Length + 11];
                     buffer[0] = 0xbb;
                     buffer[1] = 0x51;
-                    buffer[2] = (byte)(task.Length + 11 - 6);
+                    buffer[2] = (byte)(entries.Length + 11 - 6);
                     buffer[3] = 0x05;
                     buffer[4] = (0x00);
                     // Packet count, the zero-based index of this packet and the total entry count
@@ -819,16 +817,16 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     buffer[5] = (byte)sum;
                     buffer[6] = (byte)(i);
                     buffer[7] = (byte)(writedata.Length);
-                    System.Array.Copy(task, 0, buffer, 8, task.Length);
-                    buffer[8 + task.Length] = 0x00;
+                    System.Array.Copy(entries, 0, buffer, 8, entries.Length);
+                    buffer[8 + entries.Length] = 0x00;
                     // The checksum is the byte sum of everything after the 0xBB header up to the
                     // last data byte, wrapping at 256.
-                    for (int s1 = 1; s1 < 8 + task.Length; s1++)
+                    for (int s1 = 1; s1 < 8 + entries.Length; s1++)
                     {
-                        buffer[8 + task.Length] += buffer[s1];
+                        buffer[8 + entries.Length] += buffer[s1];
                     }
-                    buffer[9 + task.Length] = 0x0D;
-                    buffer[10 + task.Length] = 0x0A;
+                    buffer[9 + entries.Length] = 0x0D;
+                    buffer[10 + entries.Length] = 0x0A;
 
                     // Consecutive packets go out at least 100 ms apart.
                     Thread.Sleep(100);
@@ -837,20 +835,20 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                 }
                 else
                 {
-                    byte[] task = new byte[12 * Slpen];
-                    int num = 0;
+                    byte[] entries = new byte[12 * entryCount];
+                    int offset = 0;
                     // The last packet copies only the Sum remaining entries. By now index has
                     // already moved past the full packets.
                     for (int j = index; j < index + Sum; j++)
                     {
-                        byte[] byte1 = strToToHexByte(writedata[j]);
-                        System.Array.Copy(byte1, 0, task, num, byte1.Length);
-                        num += byte1.Length;
+                        byte[] entry = strToToHexByte(writedata[j]);
+                        System.Array.Copy(entry, 0, entries, offset, entry.Length);
+                        offset += entry.Length;
                     }
-                    byte[] buffer = new byte[task.Length + 11];
+                    byte[] buffer = new byte[entries.Length + 11];
                     buffer[0] = 0xbb;
                     buffer[1] = 0x51;
-                    buffer[2] = (byte)(task.Length + 11 - 6);
+                    buffer[2] = (byte)(entries.Length + 11 - 6);
                     buffer[3] = 0x05;
                     buffer[4] = 0x00;
 
@@ -858,14 +856,14 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 
                     buffer[6] = (byte)(i);
                     buffer[7] = (byte)(writedata.Length);
-                    System.Array.Copy(task, 0, buffer, 8, task.Length);
-                    buffer[8 + task.Length] = 0x00;
-                    for (int s1 = 1; s1 < 8 + task.Length; s1++)
+                    System.Array.Copy(entries, 0, buffer, 8, entries.Length);
+                    buffer[8 + entries.Length] = 0x00;
+                    for (int s1 = 1; s1 < 8 + entries.Length; s1++)
                     {
-                        buffer[8 + task.Length] += buffer[s1];
+                        buffer[8 + entries.Length] += buffer[s1];
                     }
-                    buffer[9 + task.Length] = 0x0D;
-                    buffer[10 + task.Length] = 0x0A;
+                    buffer[9 + entries.Length] = 0x0D;
+                    buffer[10 + entries.Length] = 0x0A;
 
                     Thread.Sleep(100);
                     Send(state, buffer);
@@ -1529,7 +1527,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         /// </summary>
         public string SingleEPC(AsyncSocketState state)
         {
-            byte cmd = Convert.ToByte((0x16));
+            byte cmd = 0x16;
             byte[] data = new byte[0];
             byte[] buffer = this.cmd.PackSelector(state, data, cmd);
             if (!Send(state, buffer))

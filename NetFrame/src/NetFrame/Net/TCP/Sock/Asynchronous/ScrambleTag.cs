@@ -123,7 +123,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                         fixed (byte* ADdress = Address)
                         {
                             IntPtr pAddress = new IntPtr(ADdress);
-                            int result1 = WriteDataAlgorithm(pSourceAddress, pAddress);
+                            WriteDataAlgorithm(pSourceAddress, pAddress);
                         }
                     }
                 }
@@ -146,54 +146,52 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
             // Each group needs at least four bytes, or this throws IndexOutOfRangeException. The
             // 16 bytes are interleaved in this fixed order before the native check.
             byte[] Data = new byte[] { EPC_Group1[0], EPC_Group3[1], EPC_Group3[2], EPC_Group2[0], EPC_Group3[0], EPC_Group1[1], EPC_Group2[1], EPC_Group3[3], EPC_Group4[0], EPC_Group2[2], EPC_Group1[2], EPC_Group4[3], EPC_Group2[3], EPC_Group4[1], EPC_Group4[2], EPC_Group1[3] };
-            byte[] EPC = Data;
             string HexEPC24 = byteToHexStr(Data);
-            byte[] SouceK5K6 = K5K6;
-            int ss = 99;
+            int matchResult = 99;
             unsafe
             {
                 fixed (byte* EPC_Address = Data)
                 {
                     IntPtr pEPC_ADdress = new IntPtr(EPC_Address);
 
-                    fixed (byte* K5K6_Address = SouceK5K6)
+                    fixed (byte* K5K6_Address = K5K6)
                     {
                         IntPtr pK5K6_Address = new IntPtr(K5K6_Address);
 
-                        ss = GetScrambleTag(pK5K6_Address, pEPC_ADdress);
+                        matchResult = GetScrambleTag(pK5K6_Address, pEPC_ADdress);
                     }
                 }
             }
             // Zero means a match. The first 12 bytes become the key and are returned as dashed
             // hex: 12 bytes give 35 characters. The key is stored without dashes, with all 16
             // bytes as the value.
-            if (ss == 0)   //匹配成功,存表显示
+            if (matchResult == 0)   //匹配成功,存表显示
             {
                 byte[] datas = new byte[12];
                 Array.Copy(Data, 0, datas, 0, 12);
 
-                string ss6 = "";
-                string ssd1 = byteToHexStr(datas);
+                string dashedKey = "";
+                string hexKey = byteToHexStr(datas);
                 for (int i = 0; i < 12; i++)
                 {
-                    ss6 += ssd1.Substring(i * 2, 2) + "-";
+                    dashedKey += hexKey.Substring(i * 2, 2) + "-";
                 }
-                ss6 = ss6.Substring(0, ss6.Length - 1);
-                string HexKey24 = ss6.Replace("-", "");
+                dashedKey = dashedKey.Substring(0, dashedKey.Length - 1);
+                string HexKey24 = dashedKey.Replace("-", "");
 
                 ScrambleTag.AddScrambleTagList(HexKey24, HexEPC24);  //添加24位表
-                return ss6;   //输出12
+                return dashedKey;   //输出12
             }
             else
             {
                 // On no match, all 16 bytes are returned as dashed hex with a trailing dash, 48
                 // characters, and nothing is stored.
-                string ss7 = "";
+                string dashedEpc = "";
                 for (int i = 0; i < 16; i++)
                 {
-                    ss7 += HexEPC24.Substring(i * 2, 2) + "-";
+                    dashedEpc += HexEPC24.Substring(i * 2, 2) + "-";
                 }
-                return ss7;
+                return dashedEpc;
             }
         }
         #endregion
@@ -229,12 +227,12 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         /// </summary>
         public static byte[] GetD1234()
         {
-            byte[] ss = new byte[4];
-            ss[0] = (byte)ScrambleTag.r.Next(1, 0xff);
-            ss[1] = (byte)ScrambleTag.r.Next(1, 0xff);
-            ss[2] = (byte)ScrambleTag.r.Next(1, 0xff);
-            ss[3] = (byte)ScrambleTag.r.Next(1, 0xff);
-            return ss;
+            byte[] d1234 = new byte[4];
+            d1234[0] = (byte)ScrambleTag.r.Next(1, 0xff);
+            d1234[1] = (byte)ScrambleTag.r.Next(1, 0xff);
+            d1234[2] = (byte)ScrambleTag.r.Next(1, 0xff);
+            d1234[3] = (byte)ScrambleTag.r.Next(1, 0xff);
+            return d1234;
         }
         /// <summary>
         /// 检测K5K6
@@ -243,7 +241,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
         {
             // Two-byte output filled by the native call. An EPC shorter than 16 bytes skips the
             // call and returns {0,0}; a null or non-hex EPC returns null.
-            byte[] ss = new byte[2];
+            byte[] k5k6 = new byte[2];
             try
             {
                 byte[] epc_ = strToToHexByte(epc.Replace("-", ""));
@@ -254,21 +252,20 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                         fixed (byte* epc_add = epc_)
                         {
                             IntPtr pEPC_ADdress = new IntPtr(epc_add);
-                            fixed (byte* K5K6_Address = ss)
+                            fixed (byte* K5K6_Address = k5k6)
                             {
                                 IntPtr pK5K6_Address = new IntPtr(K5K6_Address);
-                                int s = GetK5K6Data(pEPC_ADdress, pK5K6_Address);
+                                GetK5K6Data(pEPC_ADdress, pK5K6_Address);
                             }
                         }
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string ss6 = ex.ToString();
                 return null;
             }
-            return ss;
+            return k5k6;
         }
 
         #endregion
