@@ -724,7 +724,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 					sVersion = System.Text.Encoding.Default.GetString(b);
 					sVersion = sVersion.Substring(0, 2) + '.' + sVersion.Substring(2, sVersion.Length - 2);
 				}
-				sReader = devID + ',' + data[0].ToString("X2") + "," + data[1].ToString("X2") + "," + ((byte)0x6E).ToString("X2") + "," + data[10].ToString("X2") + ',' + sVersion;
+				sReader = devID + ',' + data[0].ToString("X2") + "," + data[1].ToString("X2") + "," + FinTypes.FVersion.ToString("X2") + "," + data[10].ToString("X2") + ',' + sVersion;
 			}
 			catch
 			{
@@ -751,7 +751,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 					}
 					sSerial = System.Text.Encoding.Default.GetString(tempdata);
 				}
-				sReader = devID + ',' + data[0].ToString("X2") + "," + data[1].ToString("X2") + "," + ((byte)0x6F).ToString("X2") + "," + data[10].ToString("X2") + ',' + sSerial;
+				sReader = devID + ',' + data[0].ToString("X2") + "," + data[1].ToString("X2") + "," + FinTypes.SerialNumber.ToString("X2") + "," + data[10].ToString("X2") + ',' + sSerial;
 			}
 			catch
 			{
@@ -772,7 +772,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 				{
 					sModuleID = data[2].ToString();
 				}
-				sReader = devID + ',' + data[0].ToString("X2") + "," + data[1].ToString("X2") + "," + ((byte)0x6D).ToString("X2") + "," + data[10].ToString("X2") + ',' + sModuleID;
+				sReader = devID + ',' + data[0].ToString("X2") + "," + data[1].ToString("X2") + "," + FinTypes.ModuleID.ToString("X2") + "," + data[10].ToString("X2") + ',' + sModuleID;
 			}
 			catch
 			{
@@ -793,7 +793,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 				{
 					sFinNumber = data[2].ToString();
 				}
-				sReader = devID + ',' + data[0].ToString("X2") + "," + data[1].ToString("X2") + "," + ((byte)0x73).ToString("X2") + "," + data[10].ToString("X2") + ',' + sFinNumber;
+				sReader = devID + ',' + data[0].ToString("X2") + "," + data[1].ToString("X2") + "," + FinTypes.FinNumber.ToString("X2") + "," + data[10].ToString("X2") + ',' + sFinNumber;
 			}
 			catch
 			{
@@ -815,7 +815,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 					sSerialNumber = data[2].ToString();
 
 				}
-				sReader = devID + ',' + data[0].ToString("X2") + "," + data[1].ToString("X2") + "," + ((byte)0x7A).ToString("X2") + "," + data[10].ToString("X2") + ',' + sSerialNumber;
+				sReader = devID + ',' + data[0].ToString("X2") + "," + data[1].ToString("X2") + "," + FinTypes.UserNumber.ToString("X2") + "," + data[10].ToString("X2") + ',' + sSerialNumber;
 			}
 			catch
 			{
@@ -841,7 +841,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 					sCreateDay = Year.ToString() + '-' + Month.ToString() + '-' + Day.ToString();
 
 				}
-				sReader = devID + ',' + data[0].ToString("X2") + "," + data[1].ToString("X2") + "," + ((byte)0x89).ToString("X2") + "," + data[10].ToString("X2") + ',' + sCreateDay;
+				sReader = devID + ',' + data[0].ToString("X2") + "," + data[1].ToString("X2") + "," + FinTypes.CreateDay.ToString("X2") + "," + data[10].ToString("X2") + ',' + sCreateDay;
 
 			}
 			catch
@@ -875,7 +875,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 							break;
 					}
 				}
-				sReader = devID + ',' + data[0].ToString("X2") + "," + data[1].ToString("X2") + "," + ((byte)0x50).ToString("X2") + "," + data[10].ToString("X2") + ',' + sMode;
+				sReader = devID + ',' + data[0].ToString("X2") + "," + data[1].ToString("X2") + "," + FinTypes.WorkMode.ToString("X2") + "," + data[10].ToString("X2") + ',' + sMode;
 			}
 			catch { }
 			cmd.SendMsgToCallBackMethod(sReader);
@@ -1163,7 +1163,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 					Tempbtye[0] = 1;
 					Tempbtye[1] = 0;
 					Array.Copy(_Temp, i * 200, Tempbtye, 2, 200);
-					byte[] T1 = cmd.PackSelector(clientstate, Tempbtye, (byte)0x55);
+					byte[] T1 = cmd.PackSelector(clientstate, Tempbtye, 0x55);
 					this.reader.Send(clientstate, T1);//数据打包函数和发送数据函数要放在同一线程中
 					System.Threading.Thread.Sleep(200);
 				}
@@ -1174,7 +1174,7 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
 					Tempbtye[0] = 1;
 					Tempbtye[1] = 0;
 					Array.Copy(_Temp, i * 200, Tempbtye, 2, _len);
-					byte[] T1 = cmd.PackSelector(clientstate, Tempbtye, (byte)0x55);
+					byte[] T1 = cmd.PackSelector(clientstate, Tempbtye, 0x55);
 					this.reader.Send(clientstate, T1);//数据打包函数和发送数据函数要放在同一线程中
 					System.Threading.Thread.Sleep(200);
 				}
