@@ -190,14 +190,14 @@ namespace NetFrame.Net.TCP.Sock.Asynchronous
                     }
                     if (ScrambleTag.GetK5K6(epc) != null)
                     {
-                        byte[] K0_K15 = ScrambleTag.GetK5K6(epc);
+                        byte[] k5k6 = ScrambleTag.GetK5K6(epc);
                         // Each key takes four EPC bytes in this fixed order. Changing an index
                         // changes the decoded EPC.
                         byte[] k0 = new byte[] { epcTemp[0], epcTemp[5], epcTemp[10], epcTemp[15] };
                         byte[] k1 = new byte[] { epcTemp[3], epcTemp[6], epcTemp[9], epcTemp[12] };
                         byte[] k2 = new byte[] { epcTemp[4], epcTemp[1], epcTemp[2], epcTemp[7] };
                         byte[] k3 = new byte[] { epcTemp[8], epcTemp[13], epcTemp[14], epcTemp[11] };
-                        epc = ScrambleTag.GetScrambleTag(K0_K15, k0, k1, k2, k3);
+                        epc = ScrambleTag.GetScrambleTag(k5k6, k0, k1, k2, k3);
                         return epc;
                     }
                 }
